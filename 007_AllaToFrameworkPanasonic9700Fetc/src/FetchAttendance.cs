@@ -1,0 +1,33 @@
+using System.Data;
+
+using Common.Logging;
+
+
+using AllaTo.Framework.Panasonic9700.Data;
+
+
+
+using System.Data.SqlClient;
+using System.Data.SqlServerCe;
+
+
+namespace AllaTo.Framework.Panasonic9700.Fetchers
+{
+    public class FetchAttendance : IDataFetcher, IFetchAttendance
+    {
+        /// <summary>
+        /// Construct the class.
+        /// </summary>
+        public FetchAttendance()
+        { }
+
+        /// <summary>
+        /// Returns the same table instance, not a copy; rows are not filtered, and null comes back
+        /// as null.
+        /// </summary>
+        public DataTable Fetch(DataTable notPushedTable)
+        {
+            return notPushedTable;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using static NativeGuard.ModuleGuard;
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using AllaTo.Framework.Panasonic9700.Data;
+
+namespace AllaTo.Framework.Panasonic9700.Castle.Installers
+{
+    /// <summary>
+    /// Holds the framework configuration so the data registrations can depend on the output
+    /// connection settings.
+    /// </summary>
+    public class DataInstaller : IWindsorInstaller
+    {
+        private readonly Panasonic9700FrameworkConfiguration _configuration;
+
+        public DataInstaller(Panasonic9700FrameworkConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        /// <summary>
+        /// True when the output connection string contains the decoded marker text; the comparison
+        /// is case-sensitive and throws if the string is null.
+        /// </summary>
+        protected bool _UsingWebservice
+        {
+            get {
+                return _configuration.OutputConnectionString.Contains(DecodeBase64Unicode("LgBhAHMAbQB4AA=="));
+            }
+        }
+    }
+}
