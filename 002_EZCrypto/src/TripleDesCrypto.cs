@@ -148,14 +148,14 @@ namespace EZCrypto
         /// Converts the incoming string into a byte array and encrypts it.
         /// </summary>
         /// <param name="inString">The string to encrypt.</param>
-        /// <returns>The encrypted data in string form.</returns>
+        /// <returns>The encrypted data as Base64 text.</returns>
         public string Encrypt(string inString)
         {
             string ret;
             
 
             MemoryStream ms = Encrypt(System.Text.Encoding.UTF8.GetBytes(inString));
-            ret = System.Text.Encoding.UTF8.GetString(ms.ToArray());
+            ret = System.Convert.ToBase64String(ms.ToArray());
             return ret;
 
         }
@@ -237,13 +237,13 @@ namespace EZCrypto
         /// <summary>
         /// Decrypts the data and returns it as a string.
         /// </summary>
-        /// <param name="inString">The string to decrypt.</param>
+        /// <param name="inString">The Base64 text that Encrypt(string) gives.</param>
         /// <returns>The decrypted string.</returns>
         public string Decrypt(string inString)
         {
             string ret;
 
-            MemoryStream ms = Decrypt(System.Text.Encoding.UTF8.GetBytes(inString));
+            MemoryStream ms = Decrypt(System.Convert.FromBase64String(inString));
             ret = System.Text.Encoding.UTF8.GetString(ms.ToArray());
             return ret;
         }
