@@ -57,8 +57,7 @@ namespace EZLogger
         #endregion
 
         /// <summary>
-        /// Set lazily by Instance. The Is* properties, WriteToTargets and Dispose all read this
-        /// shared instance rather than the object they are called on.
+        /// Set lazily by Instance.
         /// </summary>
         private static Logger instance;
         private LoggerConfig config;
@@ -66,8 +65,7 @@ namespace EZLogger
         #region Public methods
 
         /// <summary>
-        /// Only GetEventLogs reads the configuration built here. The Log methods on this object
-        /// still write through the shared Instance configuration.
+        /// The Log methods on this object write through the configuration built here.
         /// </summary>
         public Logger(XmlNode xmlNode)
         {
@@ -97,20 +95,19 @@ namespace EZLogger
         }
 
         /// <summary>
-        /// Each Is* flag is false until Instance has been read at least once, or when no
-        /// configuration was loaded. This one reports the code filter setting, not whether a file
+        /// Each Is* flag is false when no configuration was loaded. This one reports the code filter setting, not whether a file
         /// target exists.
         /// </summary>
         public bool IsDebugLogToFile
         {
             get
             {
-                if (instance == null || instance.config == null)
+                if (config == null)
                 {
                     return false;
                 }
 
-                return instance.config.HasCodeFilter;
+                return config.HasCodeFilter;
             }
         }
 
@@ -118,12 +115,12 @@ namespace EZLogger
         {
             get
             {
-                if (instance == null || instance.config == null)
+                if (config == null)
                 {
                     return false;
                 }
 
-                return instance.config.UsesConsoleLog;
+                return config.UsesConsoleLog;
             }
         }
 
@@ -131,12 +128,12 @@ namespace EZLogger
         {
             get
             {
-                if (instance == null || instance.config == null)
+                if (config == null)
                 {
                     return false;
                 }
 
-                return instance.config.UsesEventLog;
+                return config.UsesEventLog;
             }
         }
 
@@ -144,12 +141,12 @@ namespace EZLogger
         {
             get
             {
-                if (instance == null || instance.config == null)
+                if (config == null)
                 {
                     return false;
                 }
 
-                return instance.config.UsesFileLog;
+                return config.UsesFileLog;
             }
         }
 
@@ -157,13 +154,13 @@ namespace EZLogger
         {
             get
             {
-                if (instance == null || instance.config == null)
+                if (config == null)
                 {
                     return false;
                 }
 
                 // The web queue (DatabaseLogTarget) is switched by the database setting.
-                return instance.config.UsesDatabase;
+                return config.UsesDatabase;
             }
         }
 
@@ -186,7 +183,7 @@ namespace EZLogger
 
         public string GetCodeAttr(string name, string attr)
         {
-            return Instance.config.GetCodeValue(name, attr);
+            return config.GetCodeValue(name, attr);
         }
 
         public string GetEventLogs()
@@ -211,7 +208,7 @@ namespace EZLogger
 
         public bool IsCodeExists(string name)
         {
-            return Instance.config.HasCode(name);
+            return config.HasCode(name);
         }
 
         // log to everywhere (except web)
@@ -448,9 +445,9 @@ namespace EZLogger
 
         public void Dispose()
         {
-            // Disposes the shared instance's targets whichever object this is called on. If no
-            // configuration was loaded, reading Targets throws.
-            foreach (var log in Instance.config.Targets)
+            // Disposes this object's targets. If no configuration was loaded, reading Targets
+            // throws.
+            foreach (var log in config.Targets)
             {
                 log.Dispose();
             }
@@ -462,12 +459,12 @@ namespace EZLogger
 
         private void WriteToTargets(string codeName, string msg1, string msg2, EventLogEntryType type, Type clType)
         {
-            if (Instance.config == null)
+            if (config == null)
             {
                 return;
             }
 
-            foreach (var cl in Instance.config.Targets)
+            foreach (var cl in config.Targets)
             {
                 // Exact runtime type match, so a subclass of clType is not written.
                 if (cl.GetType() == clType)
@@ -476,15 +473,15 @@ namespace EZLogger
                     // remaining ones nor reaches the caller.
                     try
                     {
-                        cl.Log(Instance.GetCodeAttr(codeName, StringDecoder.DecodeBase64Unicode("dgBhAGwAdQBlAA==")), msg1, msg2, type);
+                        cl.Log(GetCodeAttr(codeName, StringDecoder.DecodeBase64Unicode("dgBhAGwAdQBlAA==")), msg1, msg2, type);
                     }
                     catch (Exception e)
                     {
-                        if (Instance.config.LogErrorsToConsole)
+                        if (config.LogErrorsToConsole)
                         {
                             Console.WriteLine(GetExceptionMessage(e));
                         }
-                        if (Instance.config.LogErrorsToEventLog)
+                        if (config.LogErrorsToEventLog)
                         {
                             // Reporting is best effort. Checking or creating the event source and
                             // writing the entry may fail, and any such failure is swallowed.

@@ -163,7 +163,7 @@ namespace App.DailyFileLogging
                 // takes two cleanups to reach the limit.
                 if (files.Length > MaxFileCount)
                 {
-                    IComparer comparer = new Sorting.FileCreationTimeComparer();
+                    IComparer comparer = new AllaTo.Inputs.File.CompareFileByDate();
                     Array.Sort(files, comparer);
 
                     File.Delete(files[0]);
