@@ -7,7 +7,7 @@ namespace allaToConfiguration
     {
         public enum Days
         {
-            mon = 0,
+            mon = 128,
             tue = 1,
             wen = 2,
             thu = 4,
@@ -64,43 +64,43 @@ namespace allaToConfiguration
                 switch (now.DayOfWeek)
                 {
                     case DayOfWeek.Monday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.mon)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.mon) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Tuesday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.tue)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.tue) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Wednesday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.wen)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.wen) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Thursday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.thu)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.thu) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Friday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.fri)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.fri) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Saturday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.sat)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.sat) != 0)
                         {
                             return true;
                         }
                         break;
                     case DayOfWeek.Sunday:
-                        if (this.daysFilter == ScheduleConfiguration.Days.sun)
+                        if ((this.daysFilter & ScheduleConfiguration.Days.sun) != 0)
                         {
                             return true;
                         }
