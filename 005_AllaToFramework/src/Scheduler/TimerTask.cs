@@ -14,6 +14,7 @@ namespace AllaTo.Framework.Scheduler
         private static readonly ILog _log = LogManager.GetLogger(typeof(TimerTask));
         private readonly object _sync = new object();
         private Timer _timer;
+        private DateTime _due;
 
         internal TimerTask(string name, Action action, double interval, DateTime? runAt, TimeSpan? timeOfDay)
         {
@@ -41,6 +42,7 @@ namespace AllaTo.Framework.Scheduler
                 if (_timer == null)
                 {
                     _timer = new Timer(_Run);
+                    _due = RunAt ?? _NextTimeOfDay(DateTime.Now.Date);
                     _Arm();
                 }
             }
@@ -61,23 +63,12 @@ namespace AllaTo.Framework.Scheduler
             }
         }
 
+        /// <summary>
+        /// Sets the timer to the next run: Interval from now, or the date that _due holds.
+        /// </summary>
         private void _Arm()
         {
-            DateTime now = DateTime.Now;
-            double due;
-            if (RunAt.HasValue)
-            {
-                due = (RunAt.Value - now).TotalMilliseconds;
-            }
-            else if (TimeOfDay.HasValue)
-            {
-                DateTime next = now.Date + TimeOfDay.Value;
-                due = ((next > now ? next : next.AddDays(1)) - now).TotalMilliseconds;
-            }
-            else
-            {
-                due = Interval;
-            }
+            double due = RunAt.HasValue || TimeOfDay.HasValue ? (_due - DateTime.Now).TotalMilliseconds : Interval;
             // A timer waits at most int.MaxValue milliseconds; a later date is checked again then.
             _timer.Change((long)Math.Min(Math.Max(due, 0), int.MaxValue), Timeout.Infinite);
         }
@@ -91,7 +82,8 @@ namespace AllaTo.Framework.Scheduler
                 {
                     return;
                 }
-                if (RunAt.HasValue && DateTime.Now < RunAt.Value)
+                // A timer may fire a little early, or before a far date: it waits again.
+                if ((RunAt.HasValue || TimeOfDay.HasValue) && DateTime.Now < _due)
                 {
                     _Arm();
                     return;
@@ -104,11 +96,24 @@ namespace AllaTo.Framework.Scheduler
                 {
                     _log.Error("Scheduled task " + Name + " failed", e);
                 }
+                if (TimeOfDay.HasValue)
+                {
+                    _due = _NextTimeOfDay(_due.Date.AddDays(1));
+                }
                 if (_timer != null && !RunAt.HasValue)
                 {
                     _Arm();
                 }
             }
+        }
+
+        /// <summary>
+        /// The first time of day from the given day on that is still to come.
+        /// </summary>
+        private DateTime _NextTimeOfDay(DateTime day)
+        {
+            DateTime next = day + TimeOfDay.GetValueOrDefault();
+            return next > DateTime.Now ? next : next.AddDays(1);
         }
     }
 }
