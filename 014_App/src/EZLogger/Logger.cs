@@ -95,8 +95,8 @@ namespace EZLogger
         }
 
         /// <summary>
-        /// Each Is* flag is false when no configuration was loaded. This one reports the code filter setting, not whether a file
-        /// target exists.
+        /// Each Is* flag is false when no configuration was loaded. This one reports the code
+        /// filter setting, not whether a file target exists.
         /// </summary>
         public bool IsDebugLogToFile
         {
