@@ -5,7 +5,7 @@ using System.Timers;
 using System.ServiceModel;
 using Gurock.SmartInspect;
 using SBIService.Extensions;
-using SBIService.Utilities.Logging;
+using static SBIService.Utilities.Logging;
 using SOLLAZA.Utilities;
 
 namespace SBIService
