@@ -12,11 +12,9 @@ namespace Gurock.SmartInspect
   public enum Level
   {
     Debug,
-    Verbose,
     Message,
     Warning,
-    Error,
-    Fatal
+    Error
   }
 
   /// <summary>Groups of key/value lines, logged as one entry.</summary>
