@@ -32,7 +32,7 @@ namespace AllaTo.Framework.Panasonic9700.Data
         public void ResetDatabase(string connectionString)
         {
             var utils = new DatabaseUtils(connectionString);
-            // Deleting first makes the following check report FirstUse, so the schema is rebuilt
+            // Deleting first makes the following check report DatabaseNotFound, so the schema is rebuilt
             // from scratch and all buffered rows are lost.
             utils.DeleteDatabase();
             CreateOrUpdateDatabase(connectionString);
@@ -48,10 +48,10 @@ namespace AllaTo.Framework.Panasonic9700.Data
             // kept between calls.
             var utils = new DatabaseUtils(connectionString);
 
-            // Only a FirstUse result creates the database and runs the create script. Any other
+            // Only a DatabaseNotFound result creates the database and runs the create script. Any other
             // result leaves the file as it is, so changing SchemaVersion alone does not migrate an
             // existing buffer.
-            if (utils.GetDatabaseSchemaVersion(new Version(SchemaVersion)) == VersionCheck.FirstUse)
+            if (utils.GetDatabaseSchemaVersion(new Version(SchemaVersion)) == VersionCheck.DatabaseNotFound)
             {
                 utils.CreateDatabase();
                 // The schema script runs only right after CreateDatabase, so it always targets a

@@ -83,8 +83,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
         }
 
         /// <summary>
-        /// Any failure, including a missing file, table or row, ends in the catch, where an empty
-        /// string is passed to Version as well.
+        /// Reads the version stored in _AppInfo, as CheckVersion does; any failure, including a
+        /// missing file, table or row, gives null.
         /// </summary>
         public Version GetCurrentVersion()
         {
@@ -93,14 +93,14 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                 using (var con = new SqlCeConnection(_connectionString))
                 {
                     var cmd = con.CreateCommand();
-                    cmd.CommandText = "SELECT Value FROM AppInfo WHERE Property = 'Version'";
+                    cmd.CommandText = "SELECT Value FROM _AppInfo WHERE Property = 'Version'";
                     con.Open();
                     return new Version((string) cmd.ExecuteScalar());
                 }
             }
             catch (Exception ex)
             {
-                return new Version("");
+                return null;
             }
         }
 
@@ -209,8 +209,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
         #region Helpers
 
         /// <summary>
-        /// Reads from _AppInfo, a different table from GetCurrentVersion; any error, missing row or
-        /// unparseable value yields Failed.
+        /// Reads from _AppInfo, as GetCurrentVersion does; any error, missing row or unparseable
+        /// value yields Failed.
         /// </summary>
         protected VersionCheck CheckVersion(Version expectedVersion)
         {

@@ -1,0 +1,83 @@
+using System;
+using System.Data.SqlServerCe;
+using System.IO;
+using AllaTo.Framework.SqlServerCeUtilities;
+using Xunit;
+
+namespace AllaTo.Tests
+{
+    public class SqlServerCeUtilitiesTests : IDisposable
+    {
+        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sdf");
+
+        private string ConnectionString
+        {
+            get { return "Data Source=" + _file; }
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_file);
+        }
+
+        private object Scalar(string sql)
+        {
+            using (var con = new SqlCeConnection(ConnectionString))
+            {
+                con.Open();
+                return new SqlCeCommand(sql, con).ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void CreateDatabaseRunsTheSchemaAndDeleteDatabaseRemovesTheFile()
+        {
+            var utils = new DatabaseUtils(ConnectionString);
+            utils.CreateDatabase();
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM ClientConfig"));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM ClientDefectsConfiguration"));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM ConfigurationOverride"));
+            utils.DeleteDatabase();
+            Assert.False(File.Exists(_file));
+        }
+
+        [Fact]
+        public void RunScriptSkipsWhatExistsRunsInsertAndUpdateAndIgnoresTheRest()
+        {
+            var utils = new DatabaseUtils(ConnectionString);
+            utils.CreateDatabase();
+            string script = "CREATE TABLE T (Id INT IDENTITY (1,1) NOT NULL, A INT, PRIMARY KEY (Id))\r\nGO\r\n" +
+                "ALTER TABLE T ADD B INT \r\nGO\r\n" +
+                "INSERT INTO T (A) VALUES (1)\r\nGO\r\n" +
+                "UPDATE T SET B = A + 1\r\nGO\r\n" +
+                "DELETE FROM T";
+            Assert.True(utils.RunScript(script));
+            // Run again: the table and column exist, so only INSERT and UPDATE run; DELETE never does.
+            utils.RunScript(script);
+            Assert.Equal(2, Scalar("SELECT COUNT(*) FROM T WHERE B = 2"));
+
+            var ex = Assert.Throws<Exception>(() => utils.RunScript("INSERT INTO Missing (A) VALUES (1)"));
+            Assert.Contains("INSERT INTO Missing", ex.Message);
+            Assert.IsType<SqlCeException>(ex.InnerException);
+        }
+
+        [Theory]
+        [InlineData(null, VersionCheck.DatabaseNotFound)]
+        [InlineData("", VersionCheck.Failed)]
+        [InlineData("1.2.0.0", VersionCheck.Equal)]
+        [InlineData("1.1.0.0", VersionCheck.OlderVersion)]
+        [InlineData("2.0", VersionCheck.NewerVersion)]
+        public void GetDatabaseSchemaVersionComparesTheStoredVersion(string stored, VersionCheck expected)
+        {
+            var utils = new DatabaseUtils(ConnectionString);
+            if (stored != null)
+            {
+                utils.CreateDatabase();
+                utils.RunScript("CREATE TABLE _AppInfo (Property NVARCHAR(50) NOT NULL, Value NVARCHAR(50))\r\nGO\r\n" +
+                    (stored.Length > 0 ? "INSERT INTO _AppInfo (Property, Value) VALUES ('Version', '" + stored + "')" : ""));
+            }
+            Assert.Equal(expected, utils.GetDatabaseSchemaVersion(new Version("1.2.0.0")));
+            Assert.Equal(string.IsNullOrEmpty(stored) ? null : new Version(stored), utils.GetCurrentVersion());
+        }
+    }
+}
