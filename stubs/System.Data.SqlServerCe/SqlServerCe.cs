@@ -122,7 +122,8 @@ namespace System.Data.SqlServerCe
     /// <summary>
     /// One SQL statement in SQL Server Compact syntax. Before it runs on SQLite, IDENTITY columns
     /// become SQLite's INTEGER row ids and INFORMATION_SCHEMA.TABLES / COLUMNS are answered from
-    /// the data file's own catalogue; a COUNT comes back as int, as SQL Server Compact gives it.
+    /// the data file's own catalogue, names compared without case; a COUNT comes back as int, as
+    /// SQL Server Compact gives both.
     /// </summary>
     public sealed class SqlCeCommand : IDisposable
     {
@@ -178,9 +179,9 @@ namespace System.Data.SqlServerCe
         private T Run<T>(Func<SqliteCommand, T> execute)
         {
             string text = _identity.Replace(CommandText, "INTEGER");
-            text = _tables.Replace(text, "(SELECT name AS TABLE_NAME FROM sqlite_master WHERE type = 'table')");
+            text = _tables.Replace(text, "(SELECT name COLLATE NOCASE AS TABLE_NAME FROM sqlite_master WHERE type = 'table')");
             text = _columns.Replace(text,
-                "(SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table')");
+                "(SELECT m.name COLLATE NOCASE AS TABLE_NAME, p.name COLLATE NOCASE AS COLUMN_NAME FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table')");
             var command = new SqliteCommand(text, Connection.Inner);
             foreach (SqlCeParameter p in _parameters.Items)
                 command.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value ?? DBNull.Value));
