@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 
 using Common.Logging;
@@ -22,12 +23,28 @@ namespace AllaTo.Framework.Panasonic9700.Fetchers
         { }
 
         /// <summary>
+        /// Always throws; callers must use the overload that takes a table.
+        /// </summary>
+        public DataTable Fetch()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// Returns the given table itself, so changes made through either reference show in both;
         /// null returns null.
         /// </summary>
         public DataTable Fetch(DataTable notPushedTable)
         {
             return notPushedTable;
+        }
+
+        /// <summary>
+        /// Always throws; these rows cannot be updated through this class.
+        /// </summary>
+        public int Update(DataTable t)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -56,7 +56,21 @@ namespace AllaTo.Framework.Panasonic9700.Data.Scripts {
         ///
         ///GO
         ///
-        ///INSERT INTO _AppInfo (Property, Value) VALUES (&apos;Version&apos;, &apos;1.0.0.0&apos;).
+        ///INSERT INTO _AppInfo (Property, Value) VALUES (&apos;Version&apos;, &apos;1.0.0.0&apos;)
+        ///
+        ///GO
+        ///
+        ///CREATE TABLE Transactions (
+        ///  Id INT IDENTITY (1,1) NOT NULL,
+        ///  RawData NVARCHAR(4000) NOT NULL,
+        ///  Pushed BIT NOT NULL DEFAULT 0,
+        ///  PRIMARY KEY (Id)
+        ///)
+        ///
+        ///GO
+        ///
+        ///CREATE TABLE Attendance (
+        ///  Id INT IDENTITY (1,1) NO [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string schema_create {
             get {

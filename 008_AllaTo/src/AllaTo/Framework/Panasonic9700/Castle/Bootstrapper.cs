@@ -10,5 +10,13 @@ namespace AllaTo.Framework.Panasonic9700.Castle
     /// </summary>
     public class Bootstrapper
     {
+        /// <summary>
+        /// A container with the framework, the Panasonic 9700 workers and fetchers, and the data
+        /// registrations for the given configuration.
+        /// </summary>
+        public static IWindsorContainer BootstrapContainer(Panasonic9700FrameworkConfiguration configuration)
+        {
+            return new WindsorContainer().Install(new FrameworkInstaller(), new Panasonic9700Installer(), new DataInstaller(configuration));
+        }
     }
 }

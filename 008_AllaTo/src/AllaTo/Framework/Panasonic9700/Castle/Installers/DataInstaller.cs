@@ -1,5 +1,6 @@
 using static NativeGuard.ModuleGuard;
 using Castle.MicroKernel.Registration;
+using Castle.MicroKernel.SubSystems.Configuration;
 using Castle.Windsor;
 using AllaTo.Framework.Panasonic9700.Data;
 
@@ -27,6 +28,19 @@ namespace AllaTo.Framework.Panasonic9700.Castle.Installers
             get {
                 return _configuration.OutputConnectionString.Contains(DecodeBase64Unicode("LgBhAHMAbQB4AA=="));
             }
+        }
+
+        /// <summary>
+        /// Registers the configuration and the output command: through the web service when the
+        /// output connection string is its address, otherwise on the output database.
+        /// </summary>
+        public void Install(IWindsorContainer container, IConfigurationStore store)
+        {
+            container.Register(Component.For<IFrameworkConfiguration>().Instance(_configuration));
+            if (_UsingWebservice)
+                container.Register(Component.For<IOutputCommand>().ImplementedBy<WebServiceOutputCommand>().LifeStyle.Transient);
+            else
+                container.Register(Component.For<IOutputCommand>().ImplementedBy<SqlOutputCommand>().LifeStyle.Transient);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace AllaTo.Framework.Panasonic9700.Castle.Installers
             container.Register(Component.For<IPipelineFactory>().AsFactory());
             // Every IWorkable in the core framework assembly is registered transient, so each
             // resolve gets a fresh worker instead of a shared one.
-            container.Register(Component.For<ITaskScheduler>().ImplementedBy<TaskScheduler>().LifeStyle.Transient, Component.For<IFramework>().ImplementedBy<AllaTo.Framework.Framework>().LifeStyle.Transient, AllTypes.FromAssemblyContaining(typeof(AllaTo.Framework.Framework)).BasedOn(typeof(IWorkable)).WithService.FromInterface(typeof(IWorkable)).Configure(delegate(ComponentRegistration r) { return r.LifeStyle.Is(LifestyleType.Transient); }));
+            container.Register(Component.For<ITaskScheduler>().ImplementedBy<TaskScheduler>().LifeStyle.Transient, Component.For<IFramework>().ImplementedBy<AllaTo.Framework.Framework>().LifeStyle.Transient, Classes.FromAssemblyContaining(typeof(AllaTo.Framework.Framework)).BasedOn(typeof(IWorkable)).WithService.FromInterface(typeof(IWorkable)).Configure(delegate(ComponentRegistration r) { r.LifeStyle.Is(LifestyleType.Transient); }));
         }
     }
 }

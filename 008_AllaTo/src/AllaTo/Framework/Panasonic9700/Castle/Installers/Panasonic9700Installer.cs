@@ -13,7 +13,7 @@ namespace AllaTo.Framework.Panasonic9700.Castle.Installers
         {
             // The buffer database and this assembly's workers and data fetchers are transient, so
             // every resolved pipeline gets its own instances.
-            container.Register(Component.For<ILocalBufferDatabase>().ImplementedBy<Panasonic9700LocalBufferDatabase>().LifeStyle.Transient, AllTypes.FromAssemblyContaining(typeof(TransactionSender)).BasedOn(typeof(IWorkable)).WithService.FromInterface(typeof(IWorkable)).Configure(delegate(ComponentRegistration r) { return r.LifeStyle.Is(LifestyleType.Transient); }), AllTypes.FromAssemblyContaining(typeof(TransactionSender)).BasedOn(typeof(IDataFetcher)).WithService.FromInterface(typeof(IDataFetcher)).Configure(delegate(ComponentRegistration r) { return r.LifeStyle.Is(LifestyleType.Transient); }));
+            container.Register(Component.For<ILocalBufferDatabase>().ImplementedBy<Panasonic9700LocalBufferDatabase>().LifeStyle.Transient, Classes.FromAssemblyContaining(typeof(TransactionSender)).BasedOn(typeof(IWorkable)).WithService.FromInterface(typeof(IWorkable)).Configure(delegate(ComponentRegistration r) { r.LifeStyle.Is(LifestyleType.Transient); }), Classes.FromAssemblyContaining(typeof(TransactionSender)).BasedOn(typeof(IDataFetcher)).WithService.FromInterface(typeof(IDataFetcher)).Configure(delegate(ComponentRegistration r) { r.LifeStyle.Is(LifestyleType.Transient); }));
         }
     }
 }
