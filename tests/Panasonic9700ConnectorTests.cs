@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlServerCe;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
@@ -14,37 +12,12 @@ using Xunit;
 
 namespace AllaTo.Tests
 {
-    public class Panasonic9700ConnectorTests : IDisposable
+    public class Panasonic9700ConnectorTests : DataFileTests
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sdf");
-
-        public void Dispose()
+        private string Configuration(string output, string more = "")
         {
-            File.Delete(_file);
-        }
-
-        private static XmlElement Xml(string xml)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(xml);
-            return doc.DocumentElement;
-        }
-
-        private XmlElement Configuration(string output, string more = "")
-        {
-            return Xml("<input localBufferConnectionString='Data Source=" + _file + "' outputConnectionString='" + output +
-                "' outputCommand='ImportRawData' transactionInterval='100' attendanceInterval='100' employeeInterval='100' deviceInterval='100' " + more + "/>");
-        }
-
-        private object Buffer(string sql, string rawData = null)
-        {
-            using (var con = new SqlCeConnection("Data Source=" + _file))
-            {
-                con.Open();
-                var command = new SqlCeCommand(sql, con);
-                command.Parameters.AddWithValue("@RawData", rawData);
-                return command.ExecuteScalar();
-            }
+            return "<input localBufferConnectionString='Data Source=" + _file + "' outputConnectionString='" + output +
+                "' outputCommand='ImportRawData' transactionInterval='100' attendanceInterval='100' employeeInterval='100' deviceInterval='100' " + more + "/>";
         }
 
         [Fact]
@@ -52,10 +25,12 @@ namespace AllaTo.Tests
         {
             using (var service = new EZWebServiceStandIn())
             {
-                IFramework framework = new Panasonic9700FrameworkFactory(Configuration(service.Url)) { StoreId = "1" }.Create();
+                var xml = new XmlDocument();
+            xml.LoadXml(Configuration(service.Url));
+            IFramework framework = new Panasonic9700FrameworkFactory(xml.DocumentElement) { StoreId = "1" }.Create();
                 framework.Init();
                 foreach (string table in new[] { "Transactions", "Attendance", "Employees", "Devices" })
-                    Buffer("INSERT INTO " + table + " (RawData) VALUES (@RawData)", table + " row");
+                    Scalar("INSERT INTO " + table + " (RawData) VALUES (@RawData)", table + " row");
                 framework.Start();
                 service.Lines(4);
                 Thread.Sleep(500);
@@ -63,30 +38,28 @@ namespace AllaTo.Tests
 
                 Assert.Equal(new[] { "Attendance row", "Devices row", "Employees row", "Transactions row" },
                     service.Lines().Select(l => l.Split('\t')).Where(f => f[1] == "EXEC ImportRawData").Select(f => f[2].Substring("@RawData=".Length)).OrderBy(r => r));
-                Assert.Equal(0, Buffer("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
+                Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
             }
         }
 
         [Fact]
         public void FailedOutputLeavesTheRowsForTheNextRunAtMostSendMaxCountEach()
         {
-            new Panasonic9700LocalBufferDatabase().CreateOrUpdateDatabase("Data Source=" + _file);
-            Buffer("INSERT INTO Transactions (RawData) VALUES (@RawData)", "t1");
-            Buffer("INSERT INTO Transactions (RawData) VALUES (@RawData)", "t2");
-            var down = new Panasonic9700FrameworkConfiguration();
-            down.LoadFromXml(Configuration("http://127.0.0.1:9/EZWebService.asmx", "transactionSendMaxCount='1'"));
+            new Panasonic9700LocalBufferDatabase().CreateOrUpdateDatabase(ConnectionString);
+            Scalar("INSERT INTO Transactions (RawData) VALUES (@RawData)", "t1");
+            Scalar("INSERT INTO Transactions (RawData) VALUES (@RawData)", "t2");
+            var down = Panasonic9700Tests.Load(Configuration("http://127.0.0.1:9/EZWebService.asmx", "transactionSendMaxCount='1'"));
             new TransactionSender(down, new WebServiceOutputCommand(down)).DoWork();
-            Assert.Equal(2, Buffer("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
+            Assert.Equal(2, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
 
             using (var service = new EZWebServiceStandIn())
             {
-                var up = new Panasonic9700FrameworkConfiguration();
-                up.LoadFromXml(Configuration(service.Url, "transactionSendMaxCount='1'"));
+                var up = Panasonic9700Tests.Load(Configuration(service.Url, "transactionSendMaxCount='1'"));
                 new TransactionSender(up, new WebServiceOutputCommand(up)).DoWork();
-                Assert.Equal(1, Buffer("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
+                Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
                 new TransactionSender(up, new WebServiceOutputCommand(up)).DoWork();
                 Assert.Equal(new[] { "Fill\tEXEC ImportRawData\t@RawData=t1\ttimeout=15", "Fill\tEXEC ImportRawData\t@RawData=t2\ttimeout=15" }, service.Lines(2));
-                Assert.Equal(0, Buffer("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
+                Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
             }
         }
 
@@ -95,9 +68,7 @@ namespace AllaTo.Tests
         [InlineData("http://127.0.0.1:18299/EZWebService.asmx", typeof(WebServiceOutputCommand))]
         public void OutputCommandFollowsTheOutputConnectionString(string output, Type expected)
         {
-            var configuration = new Panasonic9700FrameworkConfiguration();
-            configuration.LoadFromXml(Configuration(output));
-            Assert.IsType(expected, Bootstrapper.BootstrapContainer(configuration).Resolve<IOutputCommand>());
+            Assert.IsType(expected, Bootstrapper.BootstrapContainer(Panasonic9700Tests.Load(Configuration(output))).Resolve<IOutputCommand>());
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlServerCe;
 using System.IO;
 using System.Xml;
 using AllaTo.Framework.Panasonic9700.Data;
@@ -8,30 +7,9 @@ using Xunit;
 
 namespace AllaTo.Tests
 {
-    public class Panasonic9700Tests : IDisposable
+    public class Panasonic9700Tests : DataFileTests
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sdf");
-
-        private string ConnectionString
-        {
-            get { return "Data Source=" + _file; }
-        }
-
-        public void Dispose()
-        {
-            File.Delete(_file);
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var con = new SqlCeConnection(ConnectionString))
-            {
-                con.Open();
-                return new SqlCeCommand(sql, con).ExecuteScalar();
-            }
-        }
-
-        private static Panasonic9700FrameworkConfiguration Load(string xml)
+        internal static Panasonic9700FrameworkConfiguration Load(string xml)
         {
             var doc = new XmlDocument();
             doc.LoadXml(xml);

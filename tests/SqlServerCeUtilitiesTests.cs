@@ -6,11 +6,12 @@ using Xunit;
 
 namespace AllaTo.Tests
 {
-    public class SqlServerCeUtilitiesTests : IDisposable
+    /// <summary>A data file of its own for each test, deleted after it.</summary>
+    public abstract class DataFileTests : IDisposable
     {
-        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sdf");
+        protected readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sdf");
 
-        private string ConnectionString
+        protected string ConnectionString
         {
             get { return "Data Source=" + _file; }
         }
@@ -20,15 +21,20 @@ namespace AllaTo.Tests
             File.Delete(_file);
         }
 
-        private object Scalar(string sql)
+        protected object Scalar(string sql, string rawData = null)
         {
             using (var con = new SqlCeConnection(ConnectionString))
             {
                 con.Open();
-                return new SqlCeCommand(sql, con).ExecuteScalar();
+                var command = new SqlCeCommand(sql, con);
+                command.Parameters.AddWithValue("@RawData", rawData);
+                return command.ExecuteScalar();
             }
         }
+    }
 
+    public class SqlServerCeUtilitiesTests : DataFileTests
+    {
         [Fact]
         public void CreateDatabaseRunsTheSchemaAndDeleteDatabaseRemovesTheFile()
         {
