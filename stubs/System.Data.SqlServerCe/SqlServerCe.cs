@@ -11,7 +11,9 @@ namespace System.Data.SqlServerCe
 {
     /// <summary>
     /// A connection to one data file; Database gives the file's path, read from the connection
-    /// string's Data Source. As in SQL Server Compact, opening a missing file fails.
+    /// string's Data Source. As in SQL Server Compact, opening a missing file fails. No caller uses
+    /// System.Transactions, so it does not enlist in an ambient transaction (under Mono a WCF call
+    /// can leave one behind on a thread, and enlisted work would never be committed).
     /// </summary>
     public sealed class SqlCeConnection : IDisposable
     {
@@ -40,7 +42,7 @@ namespace System.Data.SqlServerCe
 
         public void Open()
         {
-            _connection = new SqliteConnection("Data Source=" + Database + ";Version=3;FailIfMissing=True");
+            _connection = new SqliteConnection("Data Source=" + Database + ";Version=3;FailIfMissing=True;Enlist=False");
             try
             {
                 _connection.Open();
