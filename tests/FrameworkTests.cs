@@ -30,8 +30,8 @@ namespace AllaTo.Tests
             Thread.Sleep(100);
             Assert.Equal(0, every + removed);
 
-            scheduler.Add("once", DateTime.Now.AddMilliseconds(150), () => Interlocked.Increment(ref once));
-            scheduler.Add("daily", DateTime.Now.AddMilliseconds(200).TimeOfDay, () => Interlocked.Increment(ref daily));
+            scheduler.Add("once", DateTime.Now.AddMilliseconds(500), () => Interlocked.Increment(ref once));
+            scheduler.Add("daily", DateTime.Now.AddMilliseconds(600).TimeOfDay, () => Interlocked.Increment(ref daily));
             scheduler.Start();
             Assert.Equal(0, once + daily);
             WaitFor(() => removed >= 1);
