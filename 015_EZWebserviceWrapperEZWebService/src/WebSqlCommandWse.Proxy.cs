@@ -30,11 +30,6 @@ namespace EZWebserviceWrapper.EZWebService {
         }
         
         /// <remarks/>
-        public void FillAsync(string commandText, EZWebserviceWrapper.WSDBParameter[] parameters, int connectionTimeout) {
-            this.FillAsync(commandText, parameters, connectionTimeout, null);
-        }
-        
-        /// <remarks/>
         public void FillAsync(string commandText, EZWebserviceWrapper.WSDBParameter[] parameters, int connectionTimeout, object userState) {
             if ((this.FillOperationCompleted == null)) {
                 this.FillOperationCompleted = new System.Threading.SendOrPostCallback(this.OnFillOperationCompleted);
