@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ServiceModel;
 using System.Xml.Linq;
 using AllaTo.SBIServiceClient;
 using UglyToad.PdfPig;
@@ -32,8 +34,9 @@ namespace AllaTo.Tests
             return messages;
         }
 
-        private static SubscriberManager Manager(string pdfOutDir, bool pdfReportsEnabled, string url = "http://127.0.0.1:9/EZWebService.asmx") =>
-            new SubscriberManager("net.tcp://127.0.0.1:9/SBIServiceSubscriber", "made-up-key", url, "SetLicenseStatus", pdfOutDir,
+        private static SubscriberManager Manager(string pdfOutDir, bool pdfReportsEnabled, string url = "http://127.0.0.1:9/EZWebService.asmx",
+                                                 string address = "net.tcp://127.0.0.1:9/SBIServiceSubscriber") =>
+            new SubscriberManager(address, "made-up-key", url, "SetLicenseStatus", pdfOutDir,
                                   new Guid("3f2504e0-4f89-11d3-9a0c-0305e82c3301"), new Guid("6f9619ff-8b86-d011-b42d-00c04fc964ff"), false, pdfReportsEnabled);
 
         [Fact]
@@ -59,16 +62,32 @@ namespace AllaTo.Tests
         }
 
         [Fact]
-        public void RefusedRegistrationIsLoggedAndItsStatusRecordedThroughTheWebService()
+        public void StartRegistersAndTheRefusalIsLoggedAndRecordedThroughTheWebService()
         {
-            using (var service = new EZWebServiceStandIn())
+            var address = SBIServiceTests.FreeAddress("SBIServiceSubscriber");
+            var host = new ServiceHost(typeof(SBIService.SBIServiceSubscriber));
+            host.AddServiceEndpoint(typeof(SBIService.ISBIServiceSubscriber), new NetTcpBinding(SecurityMode.None), address);
+            host.Open();
+            try
             {
-                var status = "<SBIRegistrationStatus isValid=\"false\" expDate=\"0001-01-01T00:00:00\" licenseKey=\"made-up-key\" index=\"4c1af5b3-3d7f-42d9-874c-a2813761341a\" comment=\"c\" />";
-                var messages = Run(Manager(Path.GetTempPath(), false, service.Url), status);
-                Assert.Equal("E Registration refused: the licence key is not valid", messages.Single());
-                Assert.Equal("Fill\tEXEC SetLicenseStatus\t@ControllerId=3f2504e0-4f89-11d3-9a0c-0305e82c3301\t@RegisterId=6f9619ff-8b86-d011-b42d-00c04fc964ff" +
-                             "\t@IsValid=false\t@ExpirationDate=0001-01-01T00:00:00\t@LicenseKey=made-up-key\t@Index=4c1af5b3-3d7f-42d9-874c-a2813761341a\t@Comment=c\ttimeout=60",
-                             service.Lines().Single());
+                using (var service = new EZWebServiceStandIn())
+                {
+                    var manager = Manager(Path.GetTempPath(), false, service.Url, address.ToString());
+                    var errors = new BlockingCollection<string>();
+                    manager.OnLogMessage += (sender, message, isError) => { if (isError) errors.Add(message); };
+                    manager.Start();
+                    string error;
+                    Assert.True(errors.TryTake(out error, 15000));
+                    Assert.Equal("Registration refused: the licence key is not valid", error);
+                    string line = service.Lines().Single();
+                    Assert.StartsWith("Fill\tEXEC SetLicenseStatus\t@ControllerId=3f2504e0-4f89-11d3-9a0c-0305e82c3301\t@RegisterId=6f9619ff-8b86-d011-b42d-00c04fc964ff" +
+                                      "\t@IsValid=false\t@ExpirationDate=0001-01-01T00:00:00\t@LicenseKey=made-up-key\t@Index=", line);
+                    Assert.EndsWith("\ttimeout=60", line);
+                }
+            }
+            finally
+            {
+                host.Abort();
             }
         }
 

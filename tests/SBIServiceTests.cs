@@ -31,7 +31,7 @@ namespace AllaTo.Tests
             }
         }
 
-        private static Uri FreeAddress(string name)
+        internal static Uri FreeAddress(string name)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
