@@ -47,12 +47,17 @@ namespace AllaTo.Tests
             int stoppedRuns = every;
             Thread.Sleep(100);
             Assert.Equal(stoppedRuns, every);
+
+            scheduler.Start();
+            WaitFor(() => every > stoppedRuns);
+            Assert.Equal(1, once);
+            scheduler.Stop();
         }
 
         [Fact]
         public void FrameworkCreatesTheBufferAndRunsThePipelinesUntilStop()
         {
-            var configuration = new Configuration();
+            var configuration = Panasonic9700Tests.Load("<input localBufferConnectionString='Data Source=buffer.sdf' />");
             var buffer = new Buffer();
             var factory = new PipelineFactory();
             IFramework framework = new Framework.Framework(configuration, buffer, new TaskScheduler(), factory);
@@ -103,36 +108,6 @@ namespace AllaTo.Tests
             public string Created;
 
             public void CreateOrUpdateDatabase(string connectionString) => Created = connectionString;
-        }
-
-        private class Configuration : IFrameworkConfiguration
-        {
-            public void LoadFromXml(XmlElement root) { }
-            public string LocalBufferConnectionString => "Data Source=buffer.sdf";
-            public double AttendanceInterval => 0;
-            public double AttendanceOverlapInSeconds => 0;
-            public int AttendanceSendMaxCount => 0;
-            public int EmployeeSendMaxCount => 0;
-            public bool AttendanceStartAtOnce => false;
-            public string ConfigurationVersion { get; set; }
-            public double DeviceInterval => 0;
-            public bool DeviceStartAtOnce => false;
-            public double EmployeeInterval => 0;
-            public bool EmployeeStartAtOnce => false;
-            public int InitialRecalcualtionRangeInDays => 0;
-            public int DictionaryDataLifeTimeInHours => 0;
-            public string InputId => null;
-            public string OutputCommand => null;
-            public string OutputConnectionString => null;
-            public string PosId { get; set; }
-            public string ServiceVersion { get; set; }
-            public string SourceConnectionString => null;
-            public string StoreId { get; set; }
-            public string TerminalType { get; set; }
-            public double TransactionInterval => 0;
-            public double TransactionOverlapInSeconds => 0;
-            public int TransactionSendMaxCount => 0;
-            public bool TransactionStartAtOnce => false;
         }
     }
 }

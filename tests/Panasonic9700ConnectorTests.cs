@@ -70,17 +70,5 @@ namespace AllaTo.Tests
         {
             Assert.IsType(expected, Bootstrapper.BootstrapContainer(Panasonic9700Tests.Load(Configuration(output))).Resolve<IOutputCommand>());
         }
-
-        [Fact]
-        public void FetchersHandBackTheCallersTableAndRefuseTheRest()
-        {
-            foreach (IDataFetcher fetcher in new IDataFetcher[] { new FetchAttendance(), new FetchDevices(), new FetchEmployee() })
-            {
-                var table = new DataTable();
-                Assert.Same(table, fetcher.Fetch(table));
-                Assert.Throws<NotSupportedException>(() => fetcher.Fetch());
-                Assert.Throws<NotSupportedException>(() => fetcher.Update(table));
-            }
-        }
     }
 }

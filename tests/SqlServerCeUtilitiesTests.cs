@@ -79,8 +79,9 @@ namespace AllaTo.Tests
             if (stored != null)
             {
                 utils.CreateDatabase();
-                utils.RunScript("CREATE TABLE _AppInfo (Property NVARCHAR(50) NOT NULL, Value NVARCHAR(50))\r\nGO\r\n" +
-                    (stored.Length > 0 ? "INSERT INTO _AppInfo (Property, Value) VALUES ('Version', '" + stored + "')" : ""));
+                utils.RunScript("CREATE TABLE _AppInfo (Property NVARCHAR(50) NOT NULL, Value NVARCHAR(50))");
+                if (stored.Length > 0)
+                    Scalar("INSERT INTO _AppInfo (Property, Value) VALUES ('Version', @RawData)", stored);
             }
             Assert.Equal(expected, utils.GetDatabaseSchemaVersion(new Version("1.2.0.0")));
             Assert.Equal(string.IsNullOrEmpty(stored) ? null : new Version(stored), utils.GetCurrentVersion());

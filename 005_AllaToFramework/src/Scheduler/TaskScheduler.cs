@@ -43,13 +43,18 @@ namespace AllaTo.Framework.Scheduler
             _Stop(true);
         }
 
+        /// <summary>
+        /// Each task is started outside the list's lock, as _Stop stops them.
+        /// </summary>
         public void Start()
         {
+            TimerTask[] tasks;
             lock (_tasks)
             {
                 _started = true;
-                _tasks.ForEach(t => t.Start());
+                tasks = _tasks.ToArray();
             }
+            Array.ForEach(tasks, t => t.Start());
         }
 
         public void Stop()

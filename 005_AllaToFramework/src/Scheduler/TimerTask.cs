@@ -15,6 +15,7 @@ namespace AllaTo.Framework.Scheduler
         private readonly object _sync = new object();
         private Timer _timer;
         private DateTime _due;
+        private bool _ranOnce;
 
         internal TimerTask(string name, Action action, double interval, DateTime? runAt, TimeSpan? timeOfDay)
         {
@@ -39,7 +40,8 @@ namespace AllaTo.Framework.Scheduler
         {
             lock (_sync)
             {
-                if (_timer == null)
+                // A task for one date runs once, even when its scheduler is stopped and started again.
+                if (_timer == null && !_ranOnce)
                 {
                     _timer = new Timer(_Run);
                     _due = RunAt ?? _NextTimeOfDay(DateTime.Now.Date);
@@ -96,6 +98,7 @@ namespace AllaTo.Framework.Scheduler
                 {
                     _log.Error("Scheduled task " + Name + " failed", e);
                 }
+                _ranOnce = RunAt.HasValue;
                 if (TimeOfDay.HasValue)
                 {
                     _due = _NextTimeOfDay(_due.Date.AddDays(1));
