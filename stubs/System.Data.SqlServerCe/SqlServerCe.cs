@@ -127,7 +127,7 @@ namespace System.Data.SqlServerCe
     /// the data file's own catalogue, names compared without case; a COUNT comes back as int, as
     /// SQL Server Compact gives both.
     /// </summary>
-    public sealed class SqlCeCommand : IDisposable
+    public sealed class SqlCeCommand
     {
         private static readonly Regex _identity =
             new Regex(@"\bINT(EGER)?\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", RegexOptions.IgnoreCase);
@@ -174,10 +174,6 @@ namespace System.Data.SqlServerCe
             return Run(c => c.ExecuteReader());
         }
 
-        public void Dispose()
-        {
-        }
-
         private T Run<T>(Func<SqliteCommand, T> execute)
         {
             string text = _identity.Replace(CommandText, "INTEGER");
@@ -205,15 +201,11 @@ namespace System.Data.SqlServerCe
     {
         internal readonly List<SqlCeParameter> Items = new List<SqlCeParameter>();
 
-        public SqlCeParameter Add(SqlCeParameter parameter)
-        {
-            Items.Add(parameter);
-            return parameter;
-        }
-
         public SqlCeParameter AddWithValue(string parameterName, object value)
         {
-            return Add(new SqlCeParameter(parameterName, value));
+            var parameter = new SqlCeParameter(parameterName, value);
+            Items.Add(parameter);
+            return parameter;
         }
 
         public void Clear()
@@ -223,7 +215,7 @@ namespace System.Data.SqlServerCe
     }
 
     /// <summary>
-    /// A named parameter value with its SQL type, size and precision.
+    /// A named parameter value with its size and precision.
     /// </summary>
     public sealed class SqlCeParameter : DbParameter
     {
@@ -236,11 +228,8 @@ namespace System.Data.SqlServerCe
         public SqlCeParameter(string parameterName, SqlDbType dbType, int size)
         {
             ParameterName = parameterName;
-            SqlDbType = dbType;
             Size = size;
         }
-
-        public SqlDbType SqlDbType { get; set; }
 
         public override DbType DbType { get; set; }
 
