@@ -37,7 +37,7 @@ namespace AllaTo.Tests
                 framework.Stop();
 
                 Assert.Equal(new[] { "Attendance row", "Devices row", "Employees row", "Transactions row" },
-                    service.Lines().Select(l => l.Split('\t')).Where(f => f[1] == "EXEC ImportRawData").Select(f => f[2].Substring("@RawData=".Length)).OrderBy(r => r));
+                    service.Lines().Select(l => l.Split('\t')).Where(f => f[1] == "EXEC ImportRawData @RawData").Select(f => f[2].Substring("@RawData=".Length)).OrderBy(r => r));
                 Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
             }
         }
@@ -58,7 +58,7 @@ namespace AllaTo.Tests
                 new TransactionSender(up, new WebServiceOutputCommand(up)).DoWork();
                 Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
                 new TransactionSender(up, new WebServiceOutputCommand(up)).DoWork();
-                Assert.Equal(new[] { "Fill\tEXEC ImportRawData\t@RawData=t1\ttimeout=15", "Fill\tEXEC ImportRawData\t@RawData=t2\ttimeout=15" }, service.Lines(2));
+                Assert.Equal(new[] { "Fill\tEXEC ImportRawData @RawData\t@RawData=t1\ttimeout=15", "Fill\tEXEC ImportRawData @RawData\t@RawData=t2\ttimeout=15" }, service.Lines(2));
                 Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Transactions WHERE Pushed = 0"));
             }
         }

@@ -29,7 +29,7 @@ namespace AllaTo.Framework.Panasonic9700.Data
         {
             foreach (string row in RawData)
             {
-                var command = new WebServiceCommand(_configuration.OutputConnectionString, "EXEC " + _configuration.OutputCommand, WsTimeout, DbConnectionTimeout);
+                var command = new WebServiceCommand(_configuration.OutputConnectionString, "EXEC " + _configuration.OutputCommand + " @RawData", WsTimeout, DbConnectionTimeout);
                 command.InitializeWSDataSet();
                 command.Parameters.Add(new WSDBParameter("@RawData", row, SqlDbType.NVarChar, ParameterDirection.Input, 4000));
                 command.Execute();
