@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -154,6 +155,12 @@ namespace AllaTo.Tests
             var help = Runner("-?");
             Assert.Contains("-o, --pdfoutdir=VALUE", help);
             Assert.Contains("Show the help", help);
+
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AllaTo.SBIServiceClientRunner.exe");
+            var run = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" -k made-up-key --lscs=Password=pw -rid 1") { UseShellExecute = false, RedirectStandardOutput = true });
+            string log = run.StandardOutput.ReadToEnd();
+            run.WaitForExit();
+            Assert.Contains("Arguments: -k;***;--lscs=***;-rid;1", log);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Common.Logging;
 using AllaTo.SBIServiceClient;
 using NDesk.Options;
@@ -11,9 +13,10 @@ namespace AllaTo.SBIServiceClientRunner
     {
         static void Main(string[] args)
         {
-            // Logs the raw argument list, joined with ';', before parsing, so a licence key and
-            // connection string given on the command line end up in the log.
-            Logger.Info(m => m("Arguments: {0}", String.Join(";", args)));
+            // Logs the argument list, joined with ';', before parsing; the values of the licence key
+            // and the connection string are masked, whether given after the option or inside it.
+            Logger.Info(m => m("Arguments: {0}", String.Join(";", args.Select((arg, i) =>
+                i > 0 && SecretOption.IsMatch(args[i - 1]) ? "***" : SecretOption.IsMatch(arg) ? arg : SecretValue.Replace(arg, "$1***")))));
             try
             {
                 var options = new RequiredValuesOptionSet();
@@ -131,5 +134,7 @@ namespace AllaTo.SBIServiceClientRunner
         }
 
         private static readonly ILog Logger = LogManager.GetCurrentClassLogger();
+        private static readonly Regex SecretOption = new Regex(@"^(?:--?|/)(?:k|key|lscs)$");
+        private static readonly Regex SecretValue = new Regex(@"^((?:--?|/)(?:key|lscs|k)[=:]|-k)(.+)$");
     }
 }
