@@ -22,10 +22,11 @@ namespace AllaTo.Tests
             public readonly List<string> Received = new List<string>();
             public readonly AutoResetEvent Arrived = new AutoResetEvent(false);
             public bool Fails;
+            public string FailsOn;
 
             public void DataUpdate(string data)
             {
-                if (Fails) throw new CommunicationObjectAbortedException("channel gone");
+                if (Fails || data == FailsOn) throw new CommunicationObjectAbortedException("channel gone");
                 lock (Received) Received.Add(data);
                 Arrived.Set();
             }
@@ -96,6 +97,15 @@ namespace AllaTo.Tests
                 Assert.DoesNotContain("<sbiHeartbeat/>", client.Received);
                 Assert.False(SBIDataUpdate.Callbacks.ContainsKey(failingKey));
                 Assert.Single(SBIDataUpdate.Callbacks);
+
+                // A client that fails while the cache is flushed to it leaves the cached data for the next one.
+                SBIDataUpdate.Callbacks.Clear();
+                SBIDataUpdate.SendUpdateToClients((object)"<kept/>");
+                SBIDataUpdate.Callbacks.Add(Guid.NewGuid(), new Client { FailsOn = "<kept/>" });
+                SBIDataUpdate.SendUpdateToClients((object)"<next/>");
+                SBIDataUpdate.Callbacks.Add(Guid.NewGuid(), client);
+                SBIDataUpdate.SendUpdateToClients((object)"<last/>");
+                Assert.Contains("<kept/>", client.Received);
             }
             finally
             {

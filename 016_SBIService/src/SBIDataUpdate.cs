@@ -134,10 +134,11 @@ namespace SBIService
         {
           while (DataCache.Count > 0)
           {
-            var nextData = DataCache.Dequeue();
+            var nextData = DataCache.Peek();
             Utilities.Logging.Log.LogString(Level.Debug,
               $"Data being sent to client[{clientCallback.Key}]. Data length := {nextData.Length} bytes", nextData);
             client.DataUpdate(nextData);
+            DataCache.Dequeue();
           }
         }
 

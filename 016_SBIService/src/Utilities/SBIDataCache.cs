@@ -63,7 +63,7 @@ namespace SBIService.Utilities
         lock (_times)
         {
           // Peek
-          do
+          while (blnInTime && _times.Count > 0)
           {
             var dteEnqueuedTime = _times.Peek();
             var dteSourceTime = dteEnqueuedTime.Add(_maxDuration);
@@ -78,7 +78,7 @@ namespace SBIService.Utilities
             {
               blnInTime = false;
             }
-          } while (blnInTime && _times.Count > 0);
+          }
         }
       }
     }
