@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -152,25 +153,27 @@ namespace AllaTo.Tests
 
         [Theory]
         [InlineData(2, null)]
-        [InlineData(3, "pass phrase")]
-        [InlineData(1, "REVTXzhieXQ=")]
+        [InlineData(3, null)]
+        [InlineData(1, "pass phrase")]
         public void CryptoRoundTrips(int algorithmNumber, string key)
         {
             var algorithm = (EncryptionAlgorithmConstants)algorithmNumber;
             var partKey = Crypto.InitialKey;
+            var file = Path.GetTempFileName();
             try
             {
-                // DES takes an 8-byte key and RC2 at most 16 bytes, so they get a key of their size
-                // through the class's own setters; the part's 24-byte key serves TripleDes.
-                if (key != null && algorithm == EncryptionAlgorithmConstants.RC2) Crypto.PassPhrase = key;
-                if (key != null && algorithm == EncryptionAlgorithmConstants.DES) Crypto.InitialKey = key;
+                if (key != null) Crypto.PassPhrase = key;
+                Crypto.EncryptionMode = Crypto.EncryptionModeConstants.CBC;
                 var cipher = Crypto.EncryptTextToString("round trip text", algorithm);
                 Assert.NotEqual("round trip text", cipher);
                 Assert.Equal("round trip text", Crypto.DecryptTextFromString(cipher, algorithm));
+                Crypto.EncryptTextToFile("round trip text", file, algorithm);
+                Assert.Equal("round trip text", Crypto.DecryptTextFromFile(file, algorithm));
             }
             finally
             {
                 Crypto.InitialKey = partKey;
+                File.Delete(file);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using SBIService.Utilities;
@@ -24,8 +25,8 @@ namespace SBIService
 
     internal enum EncryptionModeConstants
     {
-      CBC,
-      ECB
+      CBC = (int) CipherMode.CBC,
+      ECB = (int) CipherMode.ECB
     }
     #endregion
 
@@ -40,7 +41,7 @@ namespace SBIService
     /// <summary>
     /// The encryption mode.
     /// </summary>
-    public static EncryptionModeConstants EncryptionMode = EncryptionModeConstants.ECB;
+    public static EncryptionModeConstants EncryptionMode = EncryptionModeConstants.CBC;
 
     /// <summary>
     /// The MD5 service provider.
@@ -159,10 +160,12 @@ namespace SBIService
       catch (CryptographicException ex)
       {
         Utilities.Logging.Log.LogException("A cryptographic error occurred.", ex);
+        throw;
       }
       catch (UnauthorizedAccessException ex)
       {
         Utilities.Logging.Log.LogException("An unauthorized access occurred encrypting text.", ex);
+        throw;
       }
     }
 
@@ -223,21 +226,21 @@ namespace SBIService
         case EncryptionAlgorithmConstants.DES:
           var des = new DESCryptoServiceProvider
                                {
-                                 Key = _key,
+                                 Key = _key.Take(8).ToArray(),
                                  IV = _iv,
                                  Mode = (CipherMode) EncryptionMode
                                };
-          var byteEncodeDes = Encoding.ASCII.GetBytes(data);
+          var byteEncodeDes = Encoding.UTF8.GetBytes(data);
           encrypted = Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(byteEncodeDes, 0, byteEncodeDes.Length));
           break;
         case EncryptionAlgorithmConstants.RC2:
           var rc2 = new RC2CryptoServiceProvider
                                {
-                                 Key = _key,
+                                 Key = _key.Take(16).ToArray(),
                                  IV = _iv,
                                  Mode = (CipherMode) EncryptionMode
                                };
-          var byteEncodeRc2 = Encoding.ASCII.GetBytes(data);
+          var byteEncodeRc2 = Encoding.UTF8.GetBytes(data);
           encrypted = Convert.ToBase64String(rc2.CreateEncryptor().TransformFinalBlock(byteEncodeRc2, 0, byteEncodeRc2.Length));
           break;
         case EncryptionAlgorithmConstants.TripleDes:
@@ -247,7 +250,7 @@ namespace SBIService
                                  IV = _iv,
                                  Mode = (CipherMode) EncryptionMode
                                };
-          var byteEncodeTripleDes = Encoding.ASCII.GetBytes(data);
+          var byteEncodeTripleDes = Encoding.UTF8.GetBytes(data);
           encrypted = Convert.ToBase64String(tripleDes.CreateEncryptor().TransformFinalBlock(byteEncodeTripleDes, 0, byteEncodeTripleDes.Length));
           break;
       }
@@ -287,10 +290,10 @@ namespace SBIService
       switch (encryptionAlgorithm)
       {
         case EncryptionAlgorithmConstants.DES:
-          encryptor = new DESCryptoServiceProvider().CreateEncryptor(_key, _iv);
+          encryptor = new DESCryptoServiceProvider().CreateEncryptor(_key.Take(8).ToArray(), _iv);
           break;
         case EncryptionAlgorithmConstants.RC2:
-          encryptor = new RC2CryptoServiceProvider().CreateEncryptor(_key, _iv);
+          encryptor = new RC2CryptoServiceProvider().CreateEncryptor(_key.Take(16).ToArray(), _iv);
           break;
         case EncryptionAlgorithmConstants.TripleDes:
           encryptor = new TripleDESCryptoServiceProvider().CreateEncryptor(_key, _iv);
@@ -303,7 +306,7 @@ namespace SBIService
           using (var streamWriter = new StreamWriter(cryptoStream))
           {
             // Transform the bytes as requested
-            streamWriter.WriteLine(data);
+            streamWriter.Write(data);
             streamWriter.Close();
           }
         }
@@ -365,7 +368,7 @@ namespace SBIService
     {
       var strData = "";
 
-      using (var inFile = File.Open(fileName, FileMode.OpenOrCreate))
+      using (var inFile = File.Open(fileName, FileMode.Open))
       {
         strData = DecryptTextFromStream(inFile, encryptionAlgorithm);
         inFile.Close();
@@ -471,10 +474,10 @@ namespace SBIService
       switch (encryptionAlgorithm)
       {
         case EncryptionAlgorithmConstants.DES:
-          decryptor = new DESCryptoServiceProvider().CreateDecryptor(_key, _iv);
+          decryptor = new DESCryptoServiceProvider().CreateDecryptor(_key.Take(8).ToArray(), _iv);
           break;
         case EncryptionAlgorithmConstants.RC2:
-          decryptor = new RC2CryptoServiceProvider().CreateDecryptor(_key, _iv);
+          decryptor = new RC2CryptoServiceProvider().CreateDecryptor(_key.Take(16).ToArray(), _iv);
           break;
         case EncryptionAlgorithmConstants.TripleDes:
           decryptor = new TripleDESCryptoServiceProvider().CreateDecryptor(_key, _iv);
