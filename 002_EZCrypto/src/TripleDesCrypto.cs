@@ -44,7 +44,8 @@ namespace EZCrypto
             keyBytes = new byte[16];
             for (int j = 0; j < 16; j++) keyBytes[j] = (byte)(0);
             if (i.Length > 16) i = i.Substring(0, 16);
-            System.Text.Encoding.UTF8.GetBytes(i).CopyTo(keyBytes, 0);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(i);
+            Array.Copy(bytes, keyBytes, Math.Min(16, bytes.Length));
         }
         
         private void SetIV(string i)
@@ -71,7 +72,7 @@ namespace EZCrypto
             MemoryStream ms = new MemoryStream();
 
             TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider();
-            CryptoStream tdesencrypt = new CryptoStream(ms, tdes.CreateEncryptor(keyBytes, IV), CryptoStreamMode.Write);
+            CryptoStream tdesencrypt = new CryptoStream(ms, tdes.CreateEncryptor(keyBytes, IV), CryptoStreamMode.Write, true);
             tdesencrypt.Write(inStream.ToArray(),0,inStream.ToArray().Length);
             tdesencrypt.FlushFinalBlock();
             tdesencrypt.Close();
@@ -170,7 +171,7 @@ namespace EZCrypto
             TripleDES tdes = new TripleDESCryptoServiceProvider();
             MemoryStream ms = new MemoryStream();
             CryptoStream tdesencrypt = new CryptoStream(ms, 
-                tdes.CreateDecryptor(keyBytes, IV),CryptoStreamMode.Write);
+                tdes.CreateDecryptor(keyBytes, IV),CryptoStreamMode.Write, true);
             tdesencrypt.Write(inStream.ToArray(), 0,inStream.ToArray().Length);
             tdesencrypt.FlushFinalBlock();
             tdesencrypt.Close();
@@ -222,16 +223,22 @@ namespace EZCrypto
             CryptoStream tdesencrypt = new CryptoStream(outWrite, 
                 tdes.CreateDecryptor(keyBytes, IV), CryptoStreamMode.Write);
 
-            while (readLen < fileLen)
+            try
             {
-                len = inRead.Read(bytes, 0, 100);
-                tdesencrypt.Write(bytes, 0, len);
-                readLen += len;
-            }
+                while (readLen < fileLen)
+                {
+                    len = inRead.Read(bytes, 0, 100);
+                    tdesencrypt.Write(bytes, 0, len);
+                    readLen += len;
+                }
 
-            tdesencrypt.Close();
-            inRead.Close();
-            outWrite.Close();
+                tdesencrypt.Close();
+            }
+            finally
+            {
+                inRead.Close();
+                outWrite.Close();
+            }
         }
 
         /// <summary>
