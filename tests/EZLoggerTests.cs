@@ -93,10 +93,15 @@ namespace AllaTo.Tests
             string id = Guid.NewGuid().ToString("N"), error = Path.Combine(Bin, "error.xml");
             var target = new ZipFileLogger("z", id + ".log", "0", "1024", null, null);
             target.Log("a", "one", "");
+            string[] before = Directory.GetFiles(Bin);
             target.Log("a", "two", "");
             Assert.Contains("locked", File.ReadAllText(error));
             Assert.False(File.Exists(Path.Combine(Bin, id + ".zip")));
             Assert.Single(File.ReadAllLines(Path.Combine(Bin, id + ".log")));
+            // The first line, not archived, stays in the renamed file.
+            string kept = Directory.GetFiles(Bin).Except(before).Single(f => f != error);
+            Assert.Single(File.ReadAllLines(kept));
+            File.Delete(kept);
             File.Delete(Path.Combine(Bin, id + ".log"));
         }
     }

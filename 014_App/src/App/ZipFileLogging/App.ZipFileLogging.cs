@@ -150,9 +150,10 @@ namespace App.ZipFileLogging
                 zip.NewZip(zipFilePath);
             }
 
-            // Failures are saved to the error file and processing continues, so the renamed file
-            // is deleted even if it was not archived.
-            if (zip.AppendFiles(backupPath, true) == false)
+            // Failures are saved to the error file and processing continues; the renamed file is
+            // deleted only once it is archived, so a failure leaves it beside the log.
+            bool appended = zip.AppendFiles(backupPath, true);
+            if (appended == false)
             {
                 zip.SaveLastError(errorFilePath);
             }
@@ -161,8 +162,10 @@ namespace App.ZipFileLogging
             {
                 zip.SaveLastError(errorFilePath);
             }
-
-            File.Delete(backupPath);
+            else if (appended)
+            {
+                File.Delete(backupPath);
+            }
         }
 
         private void AppendLine(string line)
