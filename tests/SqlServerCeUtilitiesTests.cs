@@ -62,9 +62,11 @@ namespace AllaTo.Tests
             utils.RunScript(script);
             Assert.Equal(2, Scalar("SELECT COUNT(*) FROM T WHERE B = 2"));
 
-            var ex = Assert.Throws<Exception>(() => utils.RunScript("INSERT INTO Missing (A) VALUES (1)"));
+            // A failing statement undoes the statements before it.
+            var ex = Assert.Throws<Exception>(() => utils.RunScript("INSERT INTO T (A) VALUES (9)\r\nGO\r\nINSERT INTO Missing (A) VALUES (1)"));
             Assert.Contains("INSERT INTO Missing", ex.Message);
             Assert.IsType<SqlCeException>(ex.InnerException);
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM T WHERE A = 9"));
         }
 
         [Theory]

@@ -139,6 +139,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                 var cmd = new SqlCeCommand {Connection = connection};
                 connection.Open();
                 var SqlTran = connection.BeginTransaction();
+                cmd.Transaction = SqlTran;
                 foreach (var commandText in statements)
                 {
                     try
@@ -162,9 +163,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                     }
                     catch (SqlCeException ex)
                     {
-                        // The transaction is rolled back only on failure; on success it is never
-                        // committed, and statements run on the command, which is not enlisted in
-                        // it.
+                        // Statements run on the command, which is enlisted in the transaction, so
+                        // a failure undoes the statements before it as well.
                         SqlTran.Rollback();
                         // The message embeds the whole script and the failing statement, so it can
                         // be long.
@@ -173,6 +173,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                             ex);
                     }
                 }
+                SqlTran.Commit();
                 return true;
             }
         }

@@ -18,6 +18,7 @@ namespace System.Data.SqlServerCe
     public sealed class SqlCeConnection : IDisposable
     {
         private SqliteConnection _connection;
+        private SqlCeTransaction _transaction;
 
         public SqlCeConnection()
         {
@@ -60,11 +61,17 @@ namespace System.Data.SqlServerCe
 
         public SqlCeTransaction BeginTransaction()
         {
-            return new SqlCeTransaction();
+            _transaction = new SqlCeTransaction(new SqliteConnection(_connection.ConnectionString));
+            return _transaction;
         }
 
+        /// <summary>
+        /// As in SQL Server Compact, a transaction still open when its connection closes is rolled back.
+        /// </summary>
         public void Dispose()
         {
+            if (_transaction != null)
+                _transaction.Dispose();
             if (_connection != null)
                 _connection.Dispose();
             _connection = null;
@@ -82,17 +89,41 @@ namespace System.Data.SqlServerCe
 
     /// <summary>
     /// A local transaction. As in SQL Server Compact, a command that is not enlisted in it runs on
-    /// its own and is not held back by it; no command here is enlisted, so Rollback has no work of
-    /// its own to undo.
+    /// its own and is not held back by it: the enlisted commands run on a SQLite connection of the
+    /// transaction's own, which Commit and Rollback end.
     /// </summary>
-    public sealed class SqlCeTransaction
+    public sealed class SqlCeTransaction : IDisposable
     {
-        internal SqlCeTransaction()
+        private readonly SqliteConnection _connection;
+        private readonly SqliteTransaction _transaction;
+
+        internal SqlCeTransaction(SqliteConnection connection)
         {
+            _connection = connection;
+            _connection.Open();
+            _transaction = _connection.BeginTransaction(IsolationLevel.ReadCommitted);
+        }
+
+        internal SqliteConnection Inner
+        {
+            get { return _connection; }
+        }
+
+        public void Commit()
+        {
+            _transaction.Commit();
+            Dispose();
         }
 
         public void Rollback()
         {
+            _transaction.Rollback();
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            _connection.Dispose();
         }
     }
 
@@ -151,6 +182,8 @@ namespace System.Data.SqlServerCe
 
         public SqlCeConnection Connection { get; set; }
 
+        public SqlCeTransaction Transaction { get; set; }
+
         public SqlCeParameterCollection Parameters
         {
             get { return _parameters; }
@@ -180,7 +213,7 @@ namespace System.Data.SqlServerCe
             text = _tables.Replace(text, "(SELECT name COLLATE NOCASE AS TABLE_NAME FROM sqlite_master WHERE type = 'table')");
             text = _columns.Replace(text,
                 "(SELECT m.name COLLATE NOCASE AS TABLE_NAME, p.name COLLATE NOCASE AS COLUMN_NAME FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type = 'table')");
-            var command = new SqliteCommand(text, Connection.Inner);
+            var command = new SqliteCommand(text, Transaction != null ? Transaction.Inner : Connection.Inner);
             foreach (SqlCeParameter p in _parameters.Items)
                 command.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value ?? DBNull.Value));
             try
