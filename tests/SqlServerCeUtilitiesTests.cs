@@ -67,6 +67,10 @@ namespace AllaTo.Tests
             Assert.Contains("INSERT INTO Missing", ex.Message);
             Assert.IsType<SqlCeException>(ex.InnerException);
             Assert.Equal(0, Scalar("SELECT COUNT(*) FROM T WHERE A = 9"));
+
+            // GO splits only on a line of its own, whatever the line ends with.
+            utils.RunScript("CREATE TABLE Cargo\r\n(A INT)\nGO\nINSERT INTO Cargo (A) VALUES (1)");
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Cargo"));
         }
 
         [Theory]

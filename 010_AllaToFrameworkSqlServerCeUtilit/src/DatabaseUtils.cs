@@ -131,8 +131,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
 
         public bool RunScript(string script)
         {
-            // Splitting needs "GO" followed by CRLF; scripts with LF-only line endings stay as one
-            // statement.
+            // Splitting needs "GO" on a line of its own, with CRLF or LF line endings.
             var statements = ParseScriptToCommands(script);
             using (var connection = new SqlCeConnection(_connectionString))
             {
@@ -310,9 +309,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
 
         private string[] ParseScriptToCommands(string strScript)
         {
-            // Case-insensitive, so "go" works too, but any line ending in "GO", such as a word
-            // ending in "go", also splits there.
-            string[] statements = Regex.Split(strScript, "GO\r\n", RegexOptions.IgnoreCase);
+            // Case-insensitive, so "go" works too; only a line holding nothing but "GO" splits.
+            string[] statements = Regex.Split(strScript, @"^\s*GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             return statements;
         }
 
