@@ -40,6 +40,13 @@ namespace AllaTo.Tests
         }
 
         [Fact]
+        public void DueTimeAfterAPastStartIsTheNextRun()
+        {
+            DateTime next = DateTime.Today.AddHours(DateTime.Now.Hour < 8 ? 8 : 32);
+            Assert.InRange(next - DateTime.Now.AddMilliseconds(Schedule("").DueTime), TimeSpan.Zero, TimeSpan.FromSeconds(1));
+        }
+
+        [Fact]
         public void IntervalTakesSecondsMinutesHoursOrATimeSpan()
         {
             Func<string, int> period = interval => new ScheduleConfiguration(Node("<s mode='interval' daysFilter='' date='' time='' interval='" + interval + "' enabled='false'/>")).Period;
@@ -47,6 +54,7 @@ namespace AllaTo.Tests
             Assert.Equal(120000, period("2m"));
             Assert.Equal(3600000, period("1h"));
             Assert.Equal(90000, period("00:01:30"));
+            Assert.Equal(2147483000, period(""));
             Assert.Throws<Exception>(() => period("5"));
         }
     }

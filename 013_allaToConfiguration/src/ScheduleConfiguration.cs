@@ -41,7 +41,7 @@ namespace allaToConfiguration
                 }
                 if (DateTime.Compare(dateTime, DateTime.Now) < 0)
                 {
-                    return (int)DateTime.Now.Subtract(dateTime).TotalMilliseconds;
+                    return (int)(this.Period - DateTime.Now.Subtract(dateTime).TotalMilliseconds % this.Period);
                 }
                 return 0;
             }
@@ -247,7 +247,7 @@ namespace allaToConfiguration
                 }
                 else
                 {
-                    interval = int.MaxValue;
+                    interval = int.MaxValue / 1000;
                 }
             }
             Enabled = bool.Parse(node.Attributes["enabled"].Value);
