@@ -184,16 +184,16 @@ namespace App.DailyFileLogging
             {
                 writeCount = 0;
                 currentDay = DateTime.Now.Day;
-                // Year, month and day are appended without padding, so the name for 5 January 2024
-                // ends in 202415, and some dates share a name.
+                // Month and day are padded to two digits, so the name for 5 January 2024 ends in
+                // 20240105 and no two dates share a name.
                 StringBuilder path = new StringBuilder();
 
                 path.Append(logDirectory);
                 path.Append(StringDecoder.AGQ47WDi("XAA="));
                 path.Append(FilePrefix);
                 path.Append(DateTime.Now.Year);
-                path.Append(DateTime.Now.Month);
-                path.Append(DateTime.Now.Day);
+                path.Append(DateTime.Now.Month.ToString("00"));
+                path.Append(DateTime.Now.Day.ToString("00"));
                 path.Append(FileSuffix);
 
                 if (writer != null)
