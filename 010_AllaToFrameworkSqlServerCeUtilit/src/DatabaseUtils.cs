@@ -168,7 +168,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                         // The message embeds the whole script and the failing statement, so it can
                         // be long.
                         throw new Exception(
-                            String.Format("Unable to run Script:\\r\\n{0}\\r\\nFailed at\\r\\n{1}", script, commandText),
+                            String.Format("Unable to run Script:\r\n{0}\r\nFailed at\r\n{1}", script, commandText),
                             ex);
                     }
                 }

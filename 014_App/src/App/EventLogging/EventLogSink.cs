@@ -55,11 +55,13 @@ namespace App.EventLogging
             {
                 EZLogger.Helper.CreateEventLog(eventLogName, eventSource);
 
-                EventLog eventLog = new EventLog(eventLogName);
-                // The overflow policy and size are applied to the log named by eventLogName, while
-                // entries are written under eventSource.
-                eventLog.ModifyOverflowPolicy(overflowAction, retentionDays);
-                eventLog.MaximumKilobytes = maxKilobytes;
+                using (EventLog eventLog = new EventLog(eventLogName))
+                {
+                    // The overflow policy and size are applied to the log named by eventLogName,
+                    // while entries are written under eventSource.
+                    eventLog.ModifyOverflowPolicy(overflowAction, retentionDays);
+                    eventLog.MaximumKilobytes = maxKilobytes;
+                }
             }
 
             catch (Exception ex)

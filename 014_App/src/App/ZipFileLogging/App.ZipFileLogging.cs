@@ -173,8 +173,14 @@ namespace App.ZipFileLogging
             // Each line opens and closes the file, releasing it between writes; text outside the
             // ASCII range is not kept as written.
             StreamWriter writer = new StreamWriter(logFilePath, true, Encoding.ASCII, 10);
-            writer.WriteLine(line);
-            writer.Close();
+            try
+            {
+                writer.WriteLine(line);
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
     }
 }

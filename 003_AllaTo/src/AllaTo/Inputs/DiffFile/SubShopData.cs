@@ -36,7 +36,7 @@ namespace AllaTo.Inputs.DiffFile
                         bufferFlag = true;
                     }
                 }
-                else if (key.EndsWith(StringDecoder.be.AGGHQf1BeVLlveNRH6G("IgA=")))
+                else if (bufferFlag && key.EndsWith(StringDecoder.be.AGGHQf1BeVLlveNRH6G("IgA=")))
                 {
                     // An even quote count means this token closes nothing. It is appended
                     // unchanged and the field stays open.
