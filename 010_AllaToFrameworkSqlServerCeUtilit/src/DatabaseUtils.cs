@@ -131,14 +131,14 @@ namespace AllaTo.Framework.SqlServerCeUtilities
 
         public bool RunScript(string script)
         {
-            // Splitting needs "GO" followed by CRLF; scripts with LF-only line endings stay as one
-            // statement.
+            // Splitting needs "GO" on a line of its own, with CRLF or LF line endings.
             var statements = ParseScriptToCommands(script);
             using (var connection = new SqlCeConnection(_connectionString))
             {
                 var cmd = new SqlCeCommand {Connection = connection};
                 connection.Open();
                 var SqlTran = connection.BeginTransaction();
+                cmd.Transaction = SqlTran;
                 foreach (var commandText in statements)
                 {
                     try
@@ -162,17 +162,17 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                     }
                     catch (SqlCeException ex)
                     {
-                        // The transaction is rolled back only on failure; on success it is never
-                        // committed, and statements run on the command, which is not enlisted in
-                        // it.
+                        // Statements run on the command, which is enlisted in the transaction, so
+                        // a failure undoes the statements before it as well.
                         SqlTran.Rollback();
                         // The message embeds the whole script and the failing statement, so it can
                         // be long.
                         throw new Exception(
-                            String.Format("Unable to run Script:\\r\\n{0}\\r\\nFailed at\\r\\n{1}", script, commandText),
+                            String.Format("Unable to run Script:\r\n{0}\r\nFailed at\r\n{1}", script, commandText),
                             ex);
                     }
                 }
+                SqlTran.Commit();
                 return true;
             }
         }
@@ -309,9 +309,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
 
         private string[] ParseScriptToCommands(string strScript)
         {
-            // Case-insensitive, so "go" works too, but any line ending in "GO", such as a word
-            // ending in "go", also splits there.
-            string[] statements = Regex.Split(strScript, "GO\r\n", RegexOptions.IgnoreCase);
+            // Case-insensitive, so "go" works too; only a line holding nothing but "GO" splits.
+            string[] statements = Regex.Split(strScript, @"^\s*GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             return statements;
         }
 
