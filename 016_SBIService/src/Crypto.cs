@@ -48,6 +48,22 @@ namespace SBIService
     /// </summary>
     static readonly MD5CryptoServiceProvider MD5 = new MD5CryptoServiceProvider();
 
+    /// <summary>
+    /// The key cut to the 8 bytes that DES takes.
+    /// </summary>
+    private static byte[] DesKey
+    {
+      get { return _key.Take(8).ToArray(); }
+    }
+
+    /// <summary>
+    /// The key cut to the 16 bytes at most that RC2 takes.
+    /// </summary>
+    private static byte[] Rc2Key
+    {
+      get { return _key.Take(16).ToArray(); }
+    }
+
 
     #endregion
 
@@ -226,7 +242,7 @@ namespace SBIService
         case EncryptionAlgorithmConstants.DES:
           var des = new DESCryptoServiceProvider
                                {
-                                 Key = _key.Take(8).ToArray(),
+                                 Key = DesKey,
                                  IV = _iv,
                                  Mode = (CipherMode) EncryptionMode
                                };
@@ -236,7 +252,7 @@ namespace SBIService
         case EncryptionAlgorithmConstants.RC2:
           var rc2 = new RC2CryptoServiceProvider
                                {
-                                 Key = _key.Take(16).ToArray(),
+                                 Key = Rc2Key,
                                  IV = _iv,
                                  Mode = (CipherMode) EncryptionMode
                                };
@@ -290,10 +306,10 @@ namespace SBIService
       switch (encryptionAlgorithm)
       {
         case EncryptionAlgorithmConstants.DES:
-          encryptor = new DESCryptoServiceProvider().CreateEncryptor(_key.Take(8).ToArray(), _iv);
+          encryptor = new DESCryptoServiceProvider().CreateEncryptor(DesKey, _iv);
           break;
         case EncryptionAlgorithmConstants.RC2:
-          encryptor = new RC2CryptoServiceProvider().CreateEncryptor(_key.Take(16).ToArray(), _iv);
+          encryptor = new RC2CryptoServiceProvider().CreateEncryptor(Rc2Key, _iv);
           break;
         case EncryptionAlgorithmConstants.TripleDes:
           encryptor = new TripleDESCryptoServiceProvider().CreateEncryptor(_key, _iv);
@@ -474,10 +490,10 @@ namespace SBIService
       switch (encryptionAlgorithm)
       {
         case EncryptionAlgorithmConstants.DES:
-          decryptor = new DESCryptoServiceProvider().CreateDecryptor(_key.Take(8).ToArray(), _iv);
+          decryptor = new DESCryptoServiceProvider().CreateDecryptor(DesKey, _iv);
           break;
         case EncryptionAlgorithmConstants.RC2:
-          decryptor = new RC2CryptoServiceProvider().CreateDecryptor(_key.Take(16).ToArray(), _iv);
+          decryptor = new RC2CryptoServiceProvider().CreateDecryptor(Rc2Key, _iv);
           break;
         case EncryptionAlgorithmConstants.TripleDes:
           decryptor = new TripleDESCryptoServiceProvider().CreateDecryptor(_key, _iv);
