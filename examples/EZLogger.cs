@@ -7,7 +7,7 @@ using System.Xml;
 namespace Examples
 {
     /// <summary>
-    /// EZLogger: builds a Logger from the XML config file given (014_App/logger.config), logs a
+    /// EZLogger: builds a Logger from the XML config file given (EZLogger/logger.config), logs a
     /// message, an exception with its inner one and a web message, and prints where each went.
     /// Run with MONO_EVENTLOG_TYPE=local:FOLDER and the SQL web service stand-in running.
     /// </summary>
@@ -16,7 +16,7 @@ namespace Examples
         public static void Run(string[] args)
         {
             var config = new XmlDocument();
-            config.Load(args.Length > 0 ? args[0] : "014_App/logger.config");
+            config.Load(args.Length > 0 ? args[0] : "EZLogger/logger.config");
             using (var logger = new EZLogger.Logger(config.DocumentElement))
             {
                 logger.Log(EZLogger.Logger.CODE_DEFAULT_INFO, "Hello from the EZLogger example");

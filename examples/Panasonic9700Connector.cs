@@ -12,7 +12,7 @@ namespace Examples
         public static void Run(string[] args)
         {
             var configuration = new XmlDocument();
-            configuration.Load(args.Length > 0 ? args[0] : "008_AllaTo/Panasonic9700Configuration.xml");
+            configuration.Load(args.Length > 0 ? args[0] : "AllaTo.Framework.Panasonic9700.Castle/Panasonic9700Configuration.xml");
             int seconds = args.Length > 1 ? int.Parse(args[1]) : 10;
             var factory = new Panasonic9700FrameworkFactory(configuration.DocumentElement)
             {
