@@ -6,8 +6,8 @@ namespace Examples
 {
     /// <summary>
     /// EZWebserviceWrapper: runs one command with two parameters on the SQL web service at the
-    /// .asmx address given (the stand-in of stubs/EZWebService), once through WebServiceCommand
-    /// and once through WSDB2; the service's journal shows both.
+    /// .asmx address given (the stand-in of stubs/EZWebService) through WebServiceCommand, then a
+    /// second command as the alert sender sends it; the service's journal shows both.
     /// </summary>
     public static class WebserviceWrapper
     {
@@ -21,11 +21,11 @@ namespace Examples
             command.Execute();
             Console.WriteLine("WebServiceCommand sent; tables returned: " + command.WSDataSet.Tables.Count);
 
-            var wsdb = new WSDB2(url, "EXEC LogAlert", 30, 15);
-            wsdb.InitializeWSDataSet();
-            wsdb.Parameters.Add(new WSDBParameter("@LogMessage", "Hello from WSDB2", SqlDbType.VarChar, ParameterDirection.Input, 8000));
-            wsdb.Execute();
-            Console.WriteLine("WSDB2 sent to " + url);
+            var alert = new WebServiceCommand(url, "EXEC LogAlert", 30, 15);
+            alert.InitializeWSDataSet();
+            alert.Parameters.Add(new WSDBParameter("@LogMessage", "Hello from the alert sender", SqlDbType.VarChar, ParameterDirection.Input, 8000));
+            alert.Execute();
+            Console.WriteLine("Alert sent to " + url);
         }
     }
 }

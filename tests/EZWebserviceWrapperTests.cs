@@ -49,11 +49,11 @@ namespace AllaTo.Tests
     public class EZWebserviceWrapperTests
     {
         [Fact]
-        public void Wsdb2CarriesCommandAndParametersToTheService()
+        public void CommandCarriesItsTextAndParametersToTheService()
         {
             using (var service = new EZWebServiceStandIn())
             {
-                var command = new WSDB2(service.Url, "EXEC LogAlert", 30, 15);
+                var command = new WebServiceCommand(service.Url, "EXEC LogAlert", 30, 15);
                 command.InitializeWSDataSet();
                 command.Parameters.Add(new WSDBParameter("@LogMessage", "<a>\n<b/></a>", SqlDbType.VarChar, ParameterDirection.Input, 8000));
                 command.Parameters.Add(new WSDBParameter("@Id", 7, SqlDbType.Int, ParameterDirection.Input, 4));

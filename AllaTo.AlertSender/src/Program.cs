@@ -107,7 +107,7 @@ namespace AllaTo.AlertSender
             var dbConnectionTimeout = Convert.ToInt32(el.Attribute("value").Value);
 
             // Initialize log service client
-            var dataService = new WSDB2(serviceConnectionString, "EXEC " + commandText, wsTimeout, dbConnectionTimeout);
+            var dataService = new WebServiceCommand(serviceConnectionString, "EXEC " + commandText, wsTimeout, dbConnectionTimeout);
             // Initialized before parameters are added and before Execute.
             dataService.InitializeWSDataSet();
 

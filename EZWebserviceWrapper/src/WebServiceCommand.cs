@@ -69,15 +69,6 @@ namespace EZWebserviceWrapper
         }
     }
 
-    /// <summary>The command under the name the alert sender knows it by.</summary>
-    public class WSDB2 : WebServiceCommand
-    {
-        public WSDB2(string connectionString, string commandText, int wsTimeout, int dbConnectionTimeout)
-            : base(connectionString, commandText, wsTimeout, dbConnectionTimeout)
-        {
-        }
-    }
-
     /// <summary>One parameter of a web-service command; Type names its SQL type.</summary>
     public class WSDBParameter
     {
