@@ -85,9 +85,9 @@ namespace EZLogger
                 // logging call as a no-op.
                 if (instance == null)
                 {
-                    var l = new Logger();
-                    l.config = (LoggerConfig) ConfigurationSettings.GetConfig(StringDecoder.DecodeBase64Unicode("ZQB6AEwAbwBnAGcAZQByAA=="));
-                    instance = l;
+                    var logger = new Logger();
+                    logger.config = (LoggerConfig) ConfigurationSettings.GetConfig(StringDecoder.DecodeBase64Unicode("ZQB6AEwAbwBnAGcAZQByAA=="));
+                    instance = logger;
                 }
 
                 return instance;
@@ -194,11 +194,11 @@ namespace EZLogger
 
             if (config != null)
             {
-                foreach (var cll in config.Targets)
+                foreach (var target in config.Targets)
                 {
-                    if (cll.GetType() == typeof(EventLogSink))
+                    if (target.GetType() == typeof(EventLogSink))
                     {
-                        value += ((EventLogSink) cll).Name + Environment.NewLine;
+                        value += ((EventLogSink) target).LogName + Environment.NewLine;
                     }
                 }
             }
@@ -457,23 +457,23 @@ namespace EZLogger
 
         #region Private methods
 
-        private void WriteToTargets(string codeName, string msg1, string msg2, EventLogEntryType type, Type clType)
+        private void WriteToTargets(string codeName, string msg1, string msg2, EventLogEntryType type, Type targetType)
         {
             if (config == null)
             {
                 return;
             }
 
-            foreach (var cl in config.Targets)
+            foreach (var target in config.Targets)
             {
-                // Exact runtime type match, so a subclass of clType is not written.
-                if (cl.GetType() == clType)
+                // Exact runtime type match, so a subclass of targetType is not written.
+                if (target.GetType() == targetType)
                 {
                     // Each target is guarded on its own. A failing target neither stops the
                     // remaining ones nor reaches the caller.
                     try
                     {
-                        cl.Log(GetCodeAttr(codeName, StringDecoder.DecodeBase64Unicode("dgBhAGwAdQBlAA==")), msg1, msg2, type);
+                        target.Log(GetCodeAttr(codeName, StringDecoder.DecodeBase64Unicode("dgBhAGwAdQBlAA==")), msg1, msg2, type);
                     }
                     catch (Exception e)
                     {
@@ -491,8 +491,8 @@ namespace EZLogger
                                 {
                                     Helper.CreateEventLog(StringDecoder.DecodeBase64Unicode("QQBwAHAAbABpAGMAYQB0AGkAbwBuAA=="), StringDecoder.DecodeBase64Unicode("LgBFAFoATABvAGcAZwBlAHIALgBFAFoAVQBuAGkAdgBlAHIAcwBlAA=="));
                                 }
-                                var evl = new EventLog(StringDecoder.DecodeBase64Unicode("QQBwAHAAbABpAGMAYQB0AGkAbwBuAA=="), StringDecoder.DecodeBase64Unicode("LgA="), StringDecoder.DecodeBase64Unicode("LgBFAFoATABvAGcAZwBlAHIALgBFAFoAVQBuAGkAdgBlAHIAcwBlAA=="));
-                                evl.WriteEntry(e.Message, EventLogEntryType.Error);
+                                var eventLog = new EventLog(StringDecoder.DecodeBase64Unicode("QQBwAHAAbABpAGMAYQB0AGkAbwBuAA=="), StringDecoder.DecodeBase64Unicode("LgA="), StringDecoder.DecodeBase64Unicode("LgBFAFoATABvAGcAZwBlAHIALgBFAFoAVQBuAGkAdgBlAHIAcwBlAA=="));
+                                eventLog.WriteEntry(e.Message, EventLogEntryType.Error);
                             }
                             catch
                             {

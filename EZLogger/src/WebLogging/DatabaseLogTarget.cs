@@ -46,10 +46,10 @@ namespace WebLogging
 
         #region Constructors
 
-        public DatabaseLogTarget(string id, string url, string wsdl, Array arrParams, Array arrValues) : base(id, arrParams, arrValues)
+        public DatabaseLogTarget(string name, string url, string command, Array includeCodes, Array excludeCodes) : base(name, includeCodes, excludeCodes)
         {
-            ServiceUrl = wsdl;
-            WebMethodName = url;
+            ServiceUrl = url;
+            WebMethodName = command;
             // The worker runs from construction until DisposeMe stops it.
             workerThread = new Thread(ProcessQueue);
             workerThread.Start();
@@ -113,13 +113,13 @@ namespace WebLogging
 
         private void ProcessQueue()
         {
-            var command = new WebServiceCommand(WebMethodName, ServiceUrl, 60, 60, false);
+            var command = new WebServiceCommand(ServiceUrl, WebMethodName, 60, 60, false);
             // One parameter object is reused for every send; only its Value changes.
-            var pm = new WSDBParameter();
-            pm.Name = StringDecoder.DecodeBase64Unicode("QABMAG8AZwBNAGUAcwBzAGEAZwBlAA==");
-            pm.Type = StringDecoder.DecodeBase64Unicode("cwB0AHIAaQBuAGcA");
-            pm.Direction = ParameterDirection.Input;
-            command.Parameters.Add(pm);
+            var parameter = new WSDBParameter();
+            parameter.Name = StringDecoder.DecodeBase64Unicode("QABMAG8AZwBNAGUAcwBzAGEAZwBlAA==");
+            parameter.Type = StringDecoder.DecodeBase64Unicode("cwB0AHIAaQBuAGcA");
+            parameter.Direction = ParameterDirection.Input;
+            command.Parameters.Add(parameter);
             do
             {
                 try
@@ -132,7 +132,7 @@ namespace WebLogging
                         var encoded = Convert.ToBase64String(Encoding.ASCII.GetBytes(value));
                         try
                         {
-                            pm.Value = encoded;
+                            parameter.Value = encoded;
                             command.InitializeWSDataSet();
                             command.Execute();
                         }
@@ -142,8 +142,8 @@ namespace WebLogging
                             // A failed message is logged and still removed below, so it is never
                             // resent. The command is rebuilt after a short pause.
                             Thread.Sleep(500);
-                            command = new WebServiceCommand(WebMethodName, ServiceUrl, 60, 60);
-                            command.Parameters.Add(pm);
+                            command = new WebServiceCommand(ServiceUrl, WebMethodName, 60, 60);
+                            command.Parameters.Add(parameter);
                         }
                         lock (pendingMessages)
                         {

@@ -12,8 +12,8 @@ namespace App.EventLogging
     {
         public static string DefaultLogKind = "eventLog";
 
-        private string name;
         private string logName;
+        private string source;
         private List<EventLogEntryType> inclusiveTypes = new List<EventLogEntryType>();
         private List<EventLogEntryType> exclusiveTypes = new List<EventLogEntryType>();
         private int maxMessageLength;
@@ -24,8 +24,8 @@ namespace App.EventLogging
         public EventLogSink(string targetName, string eventLogName, string eventSource, string maxLength, int overflow, string retention, string maxSize, Array includeCodes, Array excludeCodes, Array includeTypes, Array excludeTypes)
             : base(targetName, includeCodes, excludeCodes)
         {
-            name = eventLogName;
-            logName = eventSource;
+            logName = eventLogName;
+            source = eventSource;
             // All three numeric settings are parsed from strings, so a non-numeric value throws
             // here before the log is set up.
             maxMessageLength = int.Parse(maxLength);
@@ -70,10 +70,10 @@ namespace App.EventLogging
             }
         }
 
-        public string Name { get { return name; } }
         public string LogName { get { return logName; } }
+        public string Source { get { return source; } }
 
-        public int ExcludeCodes { get { return maxMessageLength; } }
+        public int MaxMessageLength { get { return maxMessageLength; } }
 
         public OverflowAction OverflowAction { get { return overflowAction; } }
         public int RetentionDays { get { return retentionDays; } }
@@ -92,7 +92,7 @@ namespace App.EventLogging
                 {
                     if (InclusiveTypes.Contains(entryType) && !this.ExclusiveTypes.Contains(entryType))
                     {
-                        string text = string.Format(StringDecoder.AGQ47WDi("WwB7ADAAfQBdACAAewAxAH0AewAyAH0AewAzAH0AIAB7ADQAfQA="), (object)code
+                        string text = string.Format(StringDecoder.AGQ47WDi("WwB7ADAAfQBdACAAewAxAH0AewAyAH0AewAzAH0AIAB7ADQAfQA="), code
                             , StringDecoder.AGQ47WDi("ewA=")
                             , category
                             , StringDecoder.AGQ47WDi("fQA=")
@@ -105,7 +105,7 @@ namespace App.EventLogging
                             text = text.Substring(0, this.maxMessageLength);
                         }
 
-                        EventLog.WriteEntry(this.LogName, text, entryType);
+                        EventLog.WriteEntry(this.Source, text, entryType);
                     }
                 }
             }
