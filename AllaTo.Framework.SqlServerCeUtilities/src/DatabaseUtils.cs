@@ -76,7 +76,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                 con.ConnectionString = _connectionString;
                 if (File.Exists(con.Database))
                 {
-                    //db exists, delte
+                    //db exists, delete
                     File.Delete(con.Database);
                 }
             }
@@ -137,8 +137,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
             {
                 var cmd = new SqlCeCommand {Connection = connection};
                 connection.Open();
-                var SqlTran = connection.BeginTransaction();
-                cmd.Transaction = SqlTran;
+                var transaction = connection.BeginTransaction();
+                cmd.Transaction = transaction;
                 foreach (var commandText in statements)
                 {
                     try
@@ -148,8 +148,8 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                         // skipped rather than run.
                         if (commandText.Trim().Length > 0 &&
                             (_CanExecuteCreateTableScript(cmd, commandText) ||
-                             _CanExecuteAlterTableScript(cmd, commandText) || _CanExecuteInsertScript(cmd, commandText) ||
-                             _CanExdcuteUpdateScript(cmd, commandText)))
+                             _CanExecuteAlterTableScript(cmd, commandText) || _CanExecuteUpdateScript(cmd, commandText) ||
+                             _CanExecuteInsertScript(cmd, commandText)))
                         {
                             _logger.Debug(m => m("Executing script: '{0}'", commandText));
                             cmd.CommandText = commandText;
@@ -164,7 +164,7 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                     {
                         // Statements run on the command, which is enlisted in the transaction, so
                         // a failure undoes the statements before it as well.
-                        SqlTran.Rollback();
+                        transaction.Rollback();
                         // The message embeds the whole script and the failing statement, so it can
                         // be long.
                         throw new Exception(
@@ -172,23 +172,17 @@ namespace AllaTo.Framework.SqlServerCeUtilities
                             ex);
                     }
                 }
-                SqlTran.Commit();
+                transaction.Commit();
                 return true;
             }
         }
 
-        /// <summary>
-        /// Despite its name, this accepts INSERT statements.
-        /// </summary>
-        private bool _CanExdcuteUpdateScript(SqlCeCommand cmd, string commandText)
+        private bool _CanExecuteInsertScript(SqlCeCommand cmd, string commandText)
         {
             return commandText.ToUpper().TrimStart().StartsWith("INSERT INTO");
         }
 
-        /// <summary>
-        /// Despite its name, this accepts UPDATE statements.
-        /// </summary>
-        private bool _CanExecuteInsertScript(SqlCeCommand cmd, string commandText)
+        private bool _CanExecuteUpdateScript(SqlCeCommand cmd, string commandText)
         {
             return commandText.ToUpper().TrimStart().StartsWith("UPDATE");
         }
