@@ -25,28 +25,28 @@ namespace allaToConfiguration
                 Name = xmlElement.GetAttribute("name");
                 IdentityXpath = xmlElement.GetAttribute("identityXPath");
                 MaxPacketCount = 1;
-                int result16;
-                if (int.TryParse(xmlElement.GetAttribute("outputPacketCount"), out result16))
+                int packetCount;
+                if (int.TryParse(xmlElement.GetAttribute("outputPacketCount"), out packetCount))
                 {
-                    MaxPacketCount = result16;
+                    MaxPacketCount = packetCount;
                 }
                 RetentionTime = 604800;
-                int result17;
-                if (int.TryParse(xmlElement.GetAttribute("retentionTime"), out result17))
+                int retentionTime;
+                if (int.TryParse(xmlElement.GetAttribute("retentionTime"), out retentionTime))
                 {
-                    RetentionTime = result17;
+                    RetentionTime = retentionTime;
                 }
                 MaxPacketSize = 50000;
-                int result18;
-                if (int.TryParse(xmlElement.GetAttribute("outputPacketSize"), out result18))
+                int packetSize;
+                if (int.TryParse(xmlElement.GetAttribute("outputPacketSize"), out packetSize))
                 {
-                    MaxPacketSize = result18;
+                    MaxPacketSize = packetSize;
                 }
                 AlwaysRemoveFromBufferEnabled = false;
-                bool result20;
-                if (bool.TryParse(xmlElement.GetAttribute("alwaysRemoveFromBufferEnabled"), out result20))
+                bool alwaysRemove;
+                if (bool.TryParse(xmlElement.GetAttribute("alwaysRemoveFromBufferEnabled"), out alwaysRemove))
                 {
-                    AlwaysRemoveFromBufferEnabled = result20;
+                    AlwaysRemoveFromBufferEnabled = alwaysRemove;
                 }
             }
         }

@@ -122,73 +122,73 @@ namespace allaToConfiguration
         {
             mode = (ScheduleMode)Enum.Parse(typeof(ScheduleMode), node.Attributes["mode"].Value);
             daysFilter = ParseDaysFilterValue(node.Attributes["daysFilter"].Value);
-            string text = node.Attributes["date"].Value;
-            int num;
-            if (!string.IsNullOrEmpty(text))
+            string dateText = node.Attributes["date"].Value;
+            int sign;
+            if (!string.IsNullOrEmpty(dateText))
             {
-                num = 1;
-                if ('+' == text[0] || '-' == text[0])
+                sign = 1;
+                if ('+' == dateText[0] || '-' == dateText[0])
                 {
-                    num = (('+' == text[0]) ? 1 : -1);
-                    text = text.Substring(1);
+                    sign = (('+' == dateText[0]) ? 1 : -1);
+                    dateText = dateText.Substring(1);
                 }
                 int days;
-                if (int.TryParse(text, out days))
+                if (int.TryParse(dateText, out days))
                 {
-                    date = DateTime.Now.AddDays((double)(num * days));
+                    date = DateTime.Now.AddDays(sign * days);
                 }
                 else
                 {
-                    date = DateTime.Parse(text);
+                    date = DateTime.Parse(dateText);
                 }
             }
             else
             {
                 date = DateTime.Now;
             }
-            string text2 = node.Attributes["time"].Value;
-            if (!string.IsNullOrEmpty(text2))
+            string timeText = node.Attributes["time"].Value;
+            if (!string.IsNullOrEmpty(timeText))
             {
-                num = 1;
-                if ('+' == text2[0] || '-' == text2[0])
+                sign = 1;
+                if ('+' == timeText[0] || '-' == timeText[0])
                 {
-                    num = (('+' == text2[0]) ? 1 : -1);
-                    text2 = text2.Substring(1);
+                    sign = (('+' == timeText[0]) ? 1 : -1);
+                    timeText = timeText.Substring(1);
                 }
-                if (text2.Length > 1)
+                if (timeText.Length > 1)
                 {
-                    char c = text2[text2.Length - 1];
-                    if ('s' == c || 'm' == c || 'h' == c)
+                    char timeUnit = timeText[timeText.Length - 1];
+                    if ('s' == timeUnit || 'm' == timeUnit || 'h' == timeUnit)
                     {
-                        text2 = text2.Substring(0, text2.Length - 1);
-                        if (c != 'm')
+                        timeText = timeText.Substring(0, timeText.Length - 1);
+                        if (timeUnit != 'm')
                         {
-                            if (c != 'h')
+                            if (timeUnit != 'h')
                             {
-                                if (c == 's')
+                                if (timeUnit == 's')
                                 {
-                                    this.time = DateTime.Now.AddSeconds((double)(num * int.Parse(text2)));
+                                    this.time = DateTime.Now.AddSeconds(sign * int.Parse(timeText));
                                 }
                             }
                             else
                             {
-                                this.time = DateTime.Now.AddHours((double)(num * int.Parse(text2)));
+                                this.time = DateTime.Now.AddHours(sign * int.Parse(timeText));
                             }
                         }
                         else
                         {
-                            this.time = DateTime.Now.AddMinutes((double)(num * int.Parse(text2)));
+                            this.time = DateTime.Now.AddMinutes(sign * int.Parse(timeText));
                         }
                     }
                     else
                     {
-                        if (text2.Split(new[] { ':' }).Length != 2)
+                        if (timeText.Split(new[] { ':' }).Length != 2)
                         {
-                            this.time = DateTime.Parse(text2);
+                            this.time = DateTime.Parse(timeText);
                         }
                         else
                         {
-                            this.time = DateTime.Now.AddSeconds(num * TimeSpan.Parse(text2).TotalSeconds);
+                            this.time = DateTime.Now.AddSeconds(sign * TimeSpan.Parse(timeText).TotalSeconds);
                         }
                     }
                 }
@@ -207,37 +207,37 @@ namespace allaToConfiguration
             }
             else
             {
-                string text3 = node.Attributes["interval"].Value;
-                if (!string.IsNullOrEmpty(text3))
+                string intervalText = node.Attributes["interval"].Value;
+                if (!string.IsNullOrEmpty(intervalText))
                 {
-                    if (text3.Length > 1)
+                    if (intervalText.Length > 1)
                     {
-                        char c2 = text3[text3.Length - 1];
-                        if ('s' == c2 || 'm' == c2 || 'h' == c2)
+                        char intervalUnit = intervalText[intervalText.Length - 1];
+                        if ('s' == intervalUnit || 'm' == intervalUnit || 'h' == intervalUnit)
                         {
-                            text3 = text3.Substring(0, text3.Length - 1);
-                            if (c2 != 'm')
+                            intervalText = intervalText.Substring(0, intervalText.Length - 1);
+                            if (intervalUnit != 'm')
                             {
-                                if (c2 != 'h')
+                                if (intervalUnit != 'h')
                                 {
-                                    if (c2 == 's')
+                                    if (intervalUnit == 's')
                                     {
-                                        interval = int.Parse(text3);
+                                        interval = int.Parse(intervalText);
                                     }
                                 }
                                 else
                                 {
-                                    interval = 60 * 60 * int.Parse(text3);
+                                    interval = 60 * 60 * int.Parse(intervalText);
                                 }
                             }
                             else
                             {
-                                interval = 60 * int.Parse(text3);
+                                interval = 60 * int.Parse(intervalText);
                             }
                         }
                         else
                         {
-                            interval = (int)TimeSpan.Parse(text3).TotalSeconds;
+                            interval = (int)TimeSpan.Parse(intervalText).TotalSeconds;
                         }
                     }
                     else
