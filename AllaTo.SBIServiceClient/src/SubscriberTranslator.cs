@@ -364,11 +364,11 @@ namespace AllaTo.SBIServiceClient
         /// This only fills a missing attribute. An attribute that is present but empty keeps its
         /// empty value.
         /// </summary>
-        private static void SetAttributeDefaultValue(XElement elem, string atrName, string atrValue)
+        private static void SetAttributeDefaultValue(XElement elem, string name, string value)
         {
-            if (elem.Attribute(atrName) == null)
+            if (elem.Attribute(name) == null)
             {
-                elem.SetAttributeValue(atrName, atrValue);
+                elem.SetAttributeValue(name, value);
             }
         }
 
@@ -380,20 +380,20 @@ namespace AllaTo.SBIServiceClient
                 // Lower-casing makes the map lookup case-insensitive, so "storeNumber" added by
                 // the defaults matches the "storenumber" key and becomes "storeN". Attributes with
                 // no map entry keep their lower-cased name as the element name.
-                string atrName = item.Name.LocalName.ToLower();
+                string elementName = item.Name.LocalName.ToLower();
                 // The "table" attribute only routes a record to its table and is not copied into
                 // the row. The check is on the original name, so a differently cased "Table"
                 // attribute would still be copied.
                 if (item.Name != "table")
                 {
-                    if (SubscriberTranslator.atrName.ContainsKey(atrName))
+                    if (atrName.ContainsKey(elementName))
                     {
-                        atrName = SubscriberTranslator.atrName[atrName];
+                        elementName = atrName[elementName];
                     }
                     // Each attribute becomes a child element whose value is the attribute text.
                     // When two attributes map to the same name, such as "pludeptfullprice" and
                     // "pludept_fullprice", both elements are kept in attribute order.
-                    result.Add(new XElement(atrName) { Value = item.Value });
+                    result.Add(new XElement(elementName) { Value = item.Value });
                 }
             }
             return result;

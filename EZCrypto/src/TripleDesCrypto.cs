@@ -39,26 +39,26 @@ namespace EZCrypto
             }
         }
 
-        private void SetKey(string i)
+        private void SetKey(string key)
         {
             keyBytes = new byte[16];
-            for (int j = 0; j < 16; j++) keyBytes[j] = (byte)(0);
-            if (i.Length > 16) i = i.Substring(0, 16);
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(i);
+            for (int j = 0; j < 16; j++) keyBytes[j] = 0;
+            if (key.Length > 16) key = key.Substring(0, 16);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(key);
             Array.Copy(bytes, keyBytes, Math.Min(16, bytes.Length));
         }
         
-        private void SetIV(string i)
+        private void SetIV(string iv)
         {
             IV = new byte[16];
-            for (int j = 0; j < 16; j++) IV[j] = (byte)(0);
-            Encoding.UTF8.GetBytes(i).CopyTo(IV, 0);
+            for (int j = 0; j < 16; j++) IV[j] = 0;
+            Encoding.UTF8.GetBytes(iv).CopyTo(IV, 0);
         }
         
         private void InitIV()
         {
             IV = new byte[16];
-            for (int i = 0; i < 16; i++) IV[i] = (byte)(i);
+            for (int i = 0; i < 16; i++) IV[i] = (byte)i;
         }
         
 
@@ -152,12 +152,8 @@ namespace EZCrypto
         /// <returns>The encrypted data as Base64 text.</returns>
         public string Encrypt(string inString)
         {
-            string ret;
-            
-
             MemoryStream ms = Encrypt(System.Text.Encoding.UTF8.GetBytes(inString));
-            ret = System.Convert.ToBase64String(ms.ToArray());
-            return ret;
+            return System.Convert.ToBase64String(ms.ToArray());
 
         }
 
@@ -248,11 +244,8 @@ namespace EZCrypto
         /// <returns>The decrypted string.</returns>
         public string Decrypt(string inString)
         {
-            string ret;
-
             MemoryStream ms = Decrypt(System.Convert.FromBase64String(inString));
-            ret = System.Text.Encoding.UTF8.GetString(ms.ToArray());
-            return ret;
+            return System.Text.Encoding.UTF8.GetString(ms.ToArray());
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace CacheModel
     /// </summary>
     internal class CacheEntry
     {
-        #region Fileds
+        #region Fields
         private int storedLength = 0;
         private int storedHash = 0;
         private string storedValue = string.Empty;

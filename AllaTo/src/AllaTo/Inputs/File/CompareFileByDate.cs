@@ -25,10 +25,10 @@ namespace AllaTo.Inputs.File
             FileInfo fileX = new FileInfo((string)x);
             FileInfo fileY = new FileInfo((string)y);
 
-            DateTime xCretated = fileX.CreationTime;
-            DateTime yCretated = fileY.CreationTime;
+            DateTime xCreated = fileX.CreationTime;
+            DateTime yCreated = fileY.CreationTime;
 
-            return DateTime.Compare(xCretated, yCretated);
+            return DateTime.Compare(xCreated, yCreated);
         }
 
         #endregion
