@@ -23,10 +23,11 @@ namespace AllaTo.Framework.Panasonic9700.Data
             using (var connection = new SqlConnection(_configuration.OutputConnectionString))
             {
                 connection.Open();
+                var command = new SqlCommand(_configuration.OutputCommand, connection) {CommandType = CommandType.StoredProcedure};
+                var rawData = command.Parameters.Add("@RawData", SqlDbType.NVarChar, 4000);
                 foreach (string row in RawData)
                 {
-                    var command = new SqlCommand(_configuration.OutputCommand, connection) {CommandType = CommandType.StoredProcedure};
-                    command.Parameters.Add("@RawData", SqlDbType.NVarChar, 4000).Value = row;
+                    rawData.Value = row;
                     command.ExecuteNonQuery();
                 }
             }

@@ -27,11 +27,13 @@ namespace AllaTo.Framework.Panasonic9700.Data
 
         public void Execute()
         {
+            var command = new WebServiceCommand(_configuration.OutputConnectionString, "EXEC " + _configuration.OutputCommand + " @RawData", WsTimeout, DbConnectionTimeout);
+            var rawData = new WSDBParameter("@RawData", null, SqlDbType.NVarChar, ParameterDirection.Input, 4000);
+            command.Parameters.Add(rawData);
             foreach (string row in RawData)
             {
-                var command = new WebServiceCommand(_configuration.OutputConnectionString, "EXEC " + _configuration.OutputCommand + " @RawData", WsTimeout, DbConnectionTimeout);
+                rawData.Value = row;
                 command.InitializeWSDataSet();
-                command.Parameters.Add(new WSDBParameter("@RawData", row, SqlDbType.NVarChar, ParameterDirection.Input, 4000));
                 command.Execute();
             }
         }
