@@ -26,8 +26,8 @@ namespace AllaTo.Tests
             using (var service = new EZWebServiceStandIn())
             {
                 var xml = new XmlDocument();
-            xml.LoadXml(Configuration(service.Url));
-            IFramework framework = new Panasonic9700FrameworkFactory(xml.DocumentElement) { StoreId = "1" }.Create();
+                xml.LoadXml(Configuration(service.Url));
+                IFramework framework = new Panasonic9700FrameworkFactory(xml.DocumentElement) { StoreId = "1" }.Create();
                 framework.Init();
                 foreach (string table in new[] { "Transactions", "Attendance", "Employees", "Devices" })
                     Scalar("INSERT INTO " + table + " (RawData) VALUES (@RawData)", table + " row");
